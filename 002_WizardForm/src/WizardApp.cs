@@ -23,6 +23,8 @@ namespace WizardForm
         private WizardPageOnce m_wpOnce = null;
         private WizardPageSecurity m_wpSecurity = null;
         private object[] m_arDiskItems;
+        private XmlConfigSource m_xmlSrcSchedule = null;
+        private IConfig m_cfgSchedule = null;
 
 
 		private TaskScheduler.ScheduledTasks m_tskScheduler = null;

@@ -3,6 +3,7 @@ namespace WizardForm
 	using System;
 	using System.ComponentModel;
 	using System.Drawing;
+	using System.IO;
 	using System.Windows.Forms;
 	using WizardLibrary;
 
@@ -150,7 +151,7 @@ namespace WizardForm
 		{
 			// Relative path, so it resolves against the process working directory and throws if
 			// Media\Sidebar.bmp is not found there.
-			this.Sidebar.BackgroundImage = new Bitmap(".\\Media\\Sidebar.bmp");
+			this.Sidebar.BackgroundImage = new Bitmap(Path.Combine(".", "Media", "Sidebar.bmp"));
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using System.ComponentModel;
 using WizardLibrary;
@@ -117,7 +118,7 @@ namespace WizardForm
 		private void WizardPageStart_Load(object sender, System.EventArgs e)
 		{
 			// Load the sidebar graphic, which is a relative path.
-			Sidebar.BackgroundImage = new System.Drawing.Bitmap(@".\Media\Sidebar.bmp");
+			Sidebar.BackgroundImage = new System.Drawing.Bitmap(Path.Combine(".", "Media", "Sidebar.bmp"));
 		}
 		#endregion
 	}
