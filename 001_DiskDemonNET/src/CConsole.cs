@@ -156,8 +156,16 @@ namespace DiskDemonNET
             }
 		}
 
+		/// <summary>
+		/// The run percentage as a bar under the two rows of the strip.
+		/// </summary>
 		public void DisplayProgressBar()
 		{
+			int nWidth = 462;
+			int nDone = Convert.ToInt32(nWidth * Math.Max(0.0, Math.Min(100.0, m_fRunPercent)) / 100.0);
+
+			m_gGraphic.DrawRectangle(Pens.LightSlateGray, m_nXOffset - 117, 210, nWidth, 4);
+			m_gGraphic.FillRectangle(m_sbrColor2, m_nXOffset - 117, 210, nDone, 4);
 		}
 
 		public void DisplayDecorations()

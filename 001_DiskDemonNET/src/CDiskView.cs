@@ -147,6 +147,115 @@ namespace DiskDemonNET
         private StatusBarPanel m_sbpVolumeFragPercent;
         private StatusBarPanel m_sbpFreeSpacePercent;
 
+        // The map at its widest holds at most this many rows: a bigger volume gets more clusters
+        // per pixel (m_ullCompressionFactor).
+        const int DISK_VIEW_MAX_ROWS = 2048;
+
+        // Palette index of each cluster kind, in the engine's order: free, selected,
+        // fragmented, optimized, metadata, reserved zone, folder, file.
+        private byte[] m_aClusterColors;
+
+        /// <summary>
+        /// Opens the view of the volume in row nSelectedIndex of the main window's list.
+        /// </summary>
+        public CDiskView(CMainForm pMain, int nSelectedIndex)
+        {
+            //
+            // Required for Windows Form Designer support
+            //
+            InitializeComponent();
+
+            m_bLoadingDiskView = true;
+            m_bEventsDisabledOnLoad = true;
+
+            m_pMain = pMain;
+            m_nSelectedIndex = nSelectedIndex;
+
+            // The drive column holds the letter and a colon ("C:"); the view keeps the letter.
+            m_sDriveLetter = m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].Text.Replace(":", "");
+
+            m_oStats = new VOLUME_STATISTICS();
+            CDefrag.GetVolumeStatistics(out m_pMain.m_aIDefragID[m_nSelectedIndex], ref m_oStats);
+
+            // The width is rounded down to a multiple of 8, as CDiskView_SizeChanged does.
+            m_ulDiskViewImageWidth = (Convert.ToUInt32(m_ctlRenderSurface.Width) / 8) * 8;
+            if (m_ulDiskViewImageWidth < 8)
+            {
+                m_ulDiskViewImageWidth = 8;
+            }
+
+            // Clusters per pixel: 1 while the volume fits in DISK_VIEW_MAX_ROWS rows of the
+            // widest image, otherwise the smallest factor that makes it fit. For example, 4
+            // million clusters at width 512 give a factor of 4.
+            UInt64 ullClustersAtMaxRows = Convert.ToUInt64(m_ulDiskViewImageWidth) * DISK_VIEW_MAX_ROWS;
+            m_ullCompressionFactor = (m_oStats.ullTotalClusters + ullClustersAtMaxRows - 1) / ullClustersAtMaxRows;
+            if (m_ullCompressionFactor < 1)
+            {
+                m_ullCompressionFactor = 1;
+            }
+
+            // The image counts pixels: the view's cluster total is the volume's total divided by
+            // the compression factor (rounded up), so the height computed from it below, in
+            // CDiskView_SizeChanged and in the zoom handlers is a number of pixel rows. With a
+            // factor of 1 it is the volume's cluster total.
+            m_ullVolumeClusterTotal = (m_oStats.ullTotalClusters + m_ullCompressionFactor - 1) / m_ullCompressionFactor;
+
+            // The height as CDiskView_SizeChanged computes it. A volume smaller than one row
+            // would give no row at all, and a bitmap needs at least one.
+            m_ulDiskViewImageHeight = (uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) + ((uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) == 0 ? 0u : 1u);
+            if (m_ulDiskViewImageHeight == 0)
+            {
+                m_ulDiskViewImageHeight = 1;
+            }
+
+            // One buffer serves every zoom level and window width: at width w the image holds
+            // at most m_ullVolumeClusterTotal + w pixels (the extra row), so the slack is the
+            // widest image the window can get (the screen's width), two pixels a byte.
+            UInt64 ullSlackPixels = Math.Max(m_ulDiskViewImageWidth, Convert.ToUInt32(Math.Max(SystemInformation.VirtualScreen.Width, 0))) + 16;
+            int nBufferBytes = Convert.ToInt32((m_ullVolumeClusterTotal + ullSlackPixels + 1) / 2);
+            m_pPixelData = System.Runtime.InteropServices.Marshal.AllocHGlobal(nBufferBytes);
+            System.Runtime.InteropServices.Marshal.Copy(new byte[nBufferBytes], 0, m_pPixelData, nBufferBytes);
+
+            // Both bitmaps wrap the same buffer: 4bpp, stride width/2.
+            m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format4bppIndexed, m_pPixelData);
+            m_bmpDiskPreView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format4bppIndexed, m_pPixelData);
+            LoadPaletteSettings();
+            LoadPreviewPaletteSettings();
+
+            m_aClusterColors = new byte[] { (byte)DISK_VIEW_COLOR_FREE, (byte)DISK_VIEW_COLOR_BUSY,
+                                            (byte)DISK_VIEW_COLOR_FRAG, (byte)DISK_VIEW_COLOR_OPT,
+                                            (byte)DISK_VIEW_COLOR_MFT, (byte)DISK_VIEW_COLOR_MFTZ,
+                                            (byte)DISK_VIEW_COLOR_DIR, (byte)DISK_VIEW_COLOR_NORM };
+
+            m_ulZoomFactor = 1;
+            m_nScaleX = 0;
+            m_nScaleY = 0;
+            m_ptDisplay = new Point(0, 0);
+
+            // The scroll bar as CDiskView_SizeChanged sets it.
+            if (Convert.ToInt32(m_ulDiskViewImageHeight) - m_ctlRenderSurface.Height > 0)
+            {
+                this.m_ctlVertScrollBar.Maximum = Convert.ToInt32(m_ulDiskViewImageHeight) - m_ctlRenderSurface.Height;
+            }
+            else
+            {
+                this.m_ctlVertScrollBar.Maximum = Convert.ToInt32(m_ulDiskViewImageHeight);
+            }
+
+            m_ctlVertScrollBar.LargeChange = 32;
+            m_ctlVertScrollBar.SmallChange = 1;
+            m_ctlVertScrollBar.Maximum = m_ctlVertScrollBar.Maximum + m_ctlVertScrollBar.LargeChange;
+
+            m_labZoom.Text = "Zoom - " + m_ulZoomFactor.ToString() + " : " + m_ullCompressionFactor.ToString();
+
+            // The background job keeps the buffer filled from the engine; it frees the buffer
+            // when disposed (on close).
+            m_sSegment = new Segment(m_pMain, m_nSelectedIndex, m_pPixelData, m_ullVolumeClusterTotal, m_ullCompressionFactor, m_aClusterColors);
+
+            UpdateStatusBar();
+            RenderDiskViewImage();
+        }
+
         private void UpdateStatusBar()
         {
             if ((m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text.ToString() == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_UNINITIALIZED)).ToString()) ||
@@ -951,6 +1060,9 @@ namespace DiskDemonNET
             this.Text = "Disk View - " + m_sDriveLetter.ToUpper() + ":";
             m_bLoadingDiskView = true;
 
+            // One fill now, so the map follows a job running in the main window.
+            m_sSegment.Fill();
+
             m_bLoadingDiskView = false;
             m_bEventsDisabledOnLoad = false;
             m_ctlRenderSurface.Invalidate();
@@ -1232,8 +1344,8 @@ namespace DiskDemonNET
                     this.m_bmpDiskView.Dispose();
                     // The bitmap wraps the shared buffer m_pPixelData instead of owning it, so
                     // disposing the old bitmap leaves the data in place. The stride passed is
-                    // width/2.
-                    this.m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format32bppPArgb, m_pPixelData);
+                    // width/2: 4bpp, two pixels a byte.
+                    this.m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format4bppIndexed, m_pPixelData);
                     // The palette is reapplied to each new bitmap, and this also re-reads the ini
                     // file and updates the legend colours.
                     LoadPaletteSettings();
@@ -1486,7 +1598,7 @@ namespace DiskDemonNET
                 m_ulDiskViewImageWidth = m_ulDiskViewImageWidth - Convert.ToUInt32(m_ulDiskViewImageWidth / 2);
                 m_ulDiskViewImageHeight = (uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) + ((uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) == 0 ? 0u : 1u);
                 this.m_bmpDiskView.Dispose();
-                this.m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format32bppPArgb, m_pPixelData);
+                this.m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format4bppIndexed, m_pPixelData);
                 LoadPaletteSettings();
                 this.m_bLoadingDiskView = false;
 
@@ -1535,7 +1647,7 @@ namespace DiskDemonNET
                 m_ulDiskViewImageWidth = m_ulDiskViewImageWidth + m_ulDiskViewImageWidth;
                 m_ulDiskViewImageHeight = (uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) + ((uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) == 0 ? 0u : 1u);
                 this.m_bmpDiskView.Dispose();
-                this.m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format32bppPArgb, m_pPixelData);
+                this.m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format4bppIndexed, m_pPixelData);
                 LoadPaletteSettings();
                 this.m_bLoadingDiskView = false;
 
