@@ -369,9 +369,14 @@ namespace DiskDemonNET
 
 		#region Volume jobs
 
+		/// <summary>
+		/// A thread whose job has ended may still be finishing: its row no longer says active,
+		/// and a new job may start.
+		/// </summary>
 		private bool IsJobRunning(int i)
 		{
-			return m_aJobThreads[i] != null && m_aJobThreads[i].IsAlive;
+			return m_aJobThreads[i] != null && m_aJobThreads[i].IsAlive &&
+				m_lvDiskItems.Items[i].SubItems[(int)DEFRAG_COLUMNS.TASK_STATE_COLUMN].Text == ((UInt32)TASK_STATE.TASK_ACTIVE).ToString();
 		}
 
 		/// <summary>
@@ -428,17 +433,18 @@ namespace DiskDemonNET
 					CDefrag.StopJob(out m_aIDefragID[i]);
 					ulState = (UInt32)TASK_STATE.TASK_INACTIVE;
 					cEvents.SetStopConfirmedEvent();
-					break;
+				}
+				else
+				{
+					ulState = CDefrag.RunJobStep(out m_aIDefragID[i]);
 				}
 
-				ulState = CDefrag.RunJobStep(out m_aIDefragID[i]);
+				// Each state is reported once: the last one ends the job in the main window.
 				BeginInvoke(new JobProgressHandler(JobProgress), new object[] { i, ulState });
-				Thread.Sleep(100);
-			}
-
-			if (ulState != (UInt32)TASK_STATE.TASK_ACTIVE)
-			{
-				BeginInvoke(new JobProgressHandler(JobProgress), new object[] { i, ulState });
+				if (ulState == (UInt32)TASK_STATE.TASK_ACTIVE)
+				{
+					Thread.Sleep(100);
+				}
 			}
 		}
 
