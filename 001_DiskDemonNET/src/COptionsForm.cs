@@ -1437,7 +1437,12 @@ namespace DiskDemonNET
 						// The section number is the count of every section in the merged source,
 						// including DiskPriority and DegragSettings, not just filters. With three
 						// sections, the new one is named "Filter-3".
-						string sName= "Filter-"+this.m_xmlSrcRecordFilter.Configs.Count.ToString() ;
+						int nFilter = this.m_xmlSrcRecordFilter.Configs.Count;
+						// After a rule was removed the count can name a section still in the
+						// file: the next free number is taken then.
+						while(this.m_xmlSrcRecordFilter.Configs["Filter-"+nFilter] != null)
+							nFilter++;
+						string sName= "Filter-"+nFilter.ToString() ;
 						m_xmlSrcRecordFilter.AddConfig(sName);
 						m_cfgRecordFilter = m_xmlSrcRecordFilter.Configs[sName];
 						this.m_cfgRecordFilter.Set("FilterVolume",this.m_cbFilterVolume.Text);
@@ -1579,6 +1584,9 @@ namespace DiskDemonNET
 			{
 				string s = "DiskPriority";
 
+				// A fresh source each time, so that a filter rule removed from the file since the
+				// last save is not written back.
+				this.m_xmlSrcDiskPriority = new XmlConfigSource();
 				// Read settings from file first if file exists. 
 				if(File.Exists(@".\Job\"+m_sJobFileName+".xml"))
 				{
@@ -1632,6 +1640,9 @@ namespace DiskDemonNET
 
 		private void SaveDefragOptions()
 		{
+			// A fresh source each time, so that a filter rule removed from the file since the
+			// last save is not written back.
+			this.m_xmlSrcDefragOptions = new XmlConfigSource();
 			if(File.Exists(@".\Job\"+m_sJobFileName+".xml"))
 			{
 				XmlConfigSource newSrc= new XmlConfigSource(@".\Job\"+m_sJobFileName+".xml"); 

@@ -57,7 +57,6 @@ namespace DiskDemonNET
 					itemColumn[1] = filetime;
 
 					System.Windows.Forms.ListViewItem listviewitem = new System.Windows.Forms.ListViewItem(itemColumn);
-					m_lvReports.Items.Add(listviewitem);
 					this.m_lvReports.Items.Add(listviewitem);
 				}
 			}

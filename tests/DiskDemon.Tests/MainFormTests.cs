@@ -152,10 +152,9 @@ namespace DiskDemon.Tests
 			}
 		}
 
-		// Sets the trial start (DDValue of the program's registry key) and returns the one it
-		// replaces. Mono drops a key handle when another handle to the key is closed, so each
-		// change opens the key afresh.
-		internal static object SetTrialStart(object oStart)
+		// The program's registry key: the one whose v1.0 holds the trial start (DDValue). Opened
+		// for each use: Mono drops a key handle when another handle to the key is closed.
+		internal static RegistryKey OpenRegistrationKey()
 		{
 			new CRegistration().Dispose();
 			RegistryKey rkSoftware = Registry.LocalMachine.OpenSubKey("Software", true);
@@ -163,15 +162,21 @@ namespace DiskDemon.Tests
 				foreach (string sProduct in rkSoftware.OpenSubKey(sVendor).GetSubKeyNames())
 				{
 					RegistryKey rkKey = rkSoftware.OpenSubKey(sVendor, true).OpenSubKey(sProduct, true).OpenSubKey("v1.0", true);
-					object oPrevious = rkKey == null ? null : rkKey.GetValue("DDValue");
-					if (oPrevious != null)
-					{
-						rkKey.SetValue("DDValue", oStart);
-						rkKey.Close();
-						return oPrevious;
-					}
+					if (rkKey != null && rkKey.GetValue("DDValue") != null)
+						return rkKey;
 				}
 			return null;
+		}
+
+		// Sets the trial start and returns the one it replaces.
+		private static object SetTrialStart(object oStart)
+		{
+			using (RegistryKey rkKey = OpenRegistrationKey())
+			{
+				object oPrevious = rkKey.GetValue("DDValue");
+				rkKey.SetValue("DDValue", oStart);
+				return oPrevious;
+			}
 		}
 
 		[Fact]
