@@ -165,6 +165,12 @@ namespace DiskDemonNET
             //
             InitializeComponent();
 
+            // The layout is the designer's, in pixels: the map is as wide as the render surface
+            // (512, so that each zoom step can halve it down to 8). Mono would scale the form by
+            // its wider default font when shown (512 becomes 655), leaving the image narrower
+            // than the surface and no width that zoom can halve.
+            this.AutoScale = false;
+
             m_bLoadingDiskView = true;
             m_bEventsDisabledOnLoad = true;
 
@@ -359,6 +365,19 @@ namespace DiskDemonNET
                 if(components != null)
                 {
                     components.Dispose();
+                }
+
+                // The refresh timer is not in components: stopped here so it no longer fires
+                // on a closed view. The segment (already disposed on close) is disposed again
+                // for a view disposed without being closed; a second Dispose does nothing.
+                if (tmRefreshTimer != null)
+                {
+                    tmRefreshTimer.Dispose();
+                }
+
+                if (m_sSegment != null)
+                {
+                    m_sSegment.Dispose();
                 }
             }
             base.Dispose( disposing );
@@ -1148,6 +1167,11 @@ namespace DiskDemonNET
                     this.m_tbRecordFragmentCount.Text = pStats.ulFragCount.ToString();
                     this.m_tbRecordDiskCluster.Text = ullRecordOffset.ToString();
                 }
+
+                // The engine has changed the selected record: the map is filled again now, so
+                // that the repaint shows it in the "Select" colour (or no longer does) without
+                // waiting for the background job.
+                m_sSegment.Fill();
                 m_ctlRenderSurface.Invalidate();
                 m_ctlDiskPreview.Invalidate();
             }
@@ -1471,6 +1495,20 @@ namespace DiskDemonNET
                                          GraphicsUnit.Pixel);
 
                         }                     
+
+                        // A volume with fewer rows than the surface shows leaves the part below
+                        // its last row undrawn, and the background is not painted: that part is
+                        // filled with the form's colour.
+                        int nSourceRows = (m_nScaleX > 0 && m_nScaleY > 0) ? m_ctlRenderSurface.Height - m_nScaleY : m_ctlRenderSurface.Height;
+                        int nImageRows = Convert.ToInt32(m_ulDiskViewImageHeight) - m_ptDisplay.Y;
+                        if (nSourceRows > 0 && nImageRows < nSourceRows)
+                        {
+                            int nTop = Math.Max(0, nImageRows) * m_ctlRenderSurface.Height / nSourceRows;
+                            using (SolidBrush sbBackground = new SolidBrush(this.BackColor))
+                            {
+                                e.Graphics.FillRectangle(sbBackground, 0, nTop, m_ctlRenderSurface.Width, m_ctlRenderSurface.Height - nTop);
+                            }
+                        }
                     }
                 }
 
@@ -1688,9 +1726,10 @@ namespace DiskDemonNET
                 string sTargetFileName = "";
 
                 // A name with a path separator after its first character is treated as a full
-                // path. It is reduced to its file name only if that file exists; otherwise the
-                // search runs with an empty name.
-                if (nStringSep > 0 || nStringSep2 > 0)
+                // path, and so is a rooted path (on this system a full path begins with '/'). It
+                // is reduced to its file name only if that file exists; otherwise the search
+                // runs with an empty name.
+                if (nStringSep > 0 || nStringSep2 > 0 || Path.IsPathRooted(m_tbRecordName.Text.ToString()))
                 {
                     if (File.Exists(m_tbRecordName.Text.ToString()))
                     {
@@ -1725,6 +1764,9 @@ namespace DiskDemonNET
                 m_ptDisplay.Y = (Convert.ToInt32(ullClusterOffset / (Convert.ToUInt64(this.m_ctlRenderSurface.Width))));
                 SetScrollValue(m_ptDisplay.Y);
 
+                // The found record is now the selected one: the map is filled again before the
+                // repaint.
+                m_sSegment.Fill();
                 this.m_ctlRenderSurface.Invalidate();
                 m_ctlDiskPreview.Invalidate();
             }
@@ -1817,9 +1859,15 @@ namespace DiskDemonNET
 
                 if (m_ctlSaveDiskViewImage.ShowDialog() == DialogResult.OK)
                 {
-                    // The image is saved with Bitmap.Save(string). That overload picks the encoder
-                    // from the image's own format, not from the .png extension.
-                    m_bmpDiskView.Save(m_ctlSaveDiskViewImage.FileName);
+                    // The encoder is picked from the image's own format (a bitmap over memory
+                    // saves as PNG), not from the .png extension. The file is opened by a managed
+                    // stream: Bitmap.Save(string) hands the name to libgdiplus as it is, which
+                    // makes a file literally named ".\Reports\C-View.png" here, while the stream
+                    // takes the name as the other file calls of the program do.
+                    using (FileStream fsImage = new FileStream(m_ctlSaveDiskViewImage.FileName, FileMode.Create))
+                    {
+                        m_bmpDiskView.Save(fsImage, m_bmpDiskView.RawFormat);
+                    }
                 }
 
                 m_ctlSaveDiskViewImage.Dispose();
