@@ -233,26 +233,10 @@ namespace DiskDemonNET
                                             (byte)DISK_VIEW_COLOR_MFT, (byte)DISK_VIEW_COLOR_MFTZ,
                                             (byte)DISK_VIEW_COLOR_DIR, (byte)DISK_VIEW_COLOR_NORM };
 
-            m_ulZoomFactor = 1;
-            m_nScaleX = 0;
-            m_nScaleY = 0;
             m_ptDisplay = new Point(0, 0);
 
-            // The scroll bar as CDiskView_SizeChanged sets it.
-            if (Convert.ToInt32(m_ulDiskViewImageHeight) - m_ctlRenderSurface.Height > 0)
-            {
-                this.m_ctlVertScrollBar.Maximum = Convert.ToInt32(m_ulDiskViewImageHeight) - m_ctlRenderSurface.Height;
-            }
-            else
-            {
-                this.m_ctlVertScrollBar.Maximum = Convert.ToInt32(m_ulDiskViewImageHeight);
-            }
-
-            m_ctlVertScrollBar.LargeChange = 32;
-            m_ctlVertScrollBar.SmallChange = 1;
-            m_ctlVertScrollBar.Maximum = m_ctlVertScrollBar.Maximum + m_ctlVertScrollBar.LargeChange;
-
-            m_labZoom.Text = "Zoom - " + m_ulZoomFactor.ToString() + " : " + m_ullCompressionFactor.ToString();
+            // Zoom 1, the scroll bar and the zoom label, as a resize sets them.
+            CDiskView_SizeChanged(this, EventArgs.Empty);
 
             // The background job keeps the buffer filled from the engine; it frees the buffer
             // when disposed (on close).

@@ -35,6 +35,7 @@ namespace WizardLibrary
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
+			e.Graphics.Clear(BackColor);
 			using (Font fntTitle = new Font(Font, FontStyle.Bold))
 			{
 				e.Graphics.DrawString(m_sTitle, fntTitle, SystemBrushes.WindowText, 8, 4);
