@@ -43,7 +43,7 @@ namespace DiskDemon.Tests
 			FindMenu(form.Menu, sMenu).PerformClick();
 		}
 
-		private static MenuItem FindMenu(Menu menu, string sText)
+		internal static MenuItem FindMenu(Menu menu, string sText)
 		{
 			foreach (MenuItem item in menu.MenuItems)
 			{

@@ -44,12 +44,6 @@ namespace DiskDemon.Tests
 			}
 		}
 
-		private static MenuItem FindMenu(Menu menu, string sText)
-		{
-			return menu.MenuItems.Cast<MenuItem>().Select(item => item.Text.Replace("&", "") == sText ? item : FindMenu(item, sText))
-				.FirstOrDefault(item => item != null);
-		}
-
 		// Clicks the menu entry; once its modal window shows, fnUse works it, then it is closed.
 		private static void Menu(CMainForm mainForm, string sEntry, Action<Form> fnUse)
 		{
@@ -68,7 +62,7 @@ namespace DiskDemon.Tests
 					dialog.Close();
 			};
 			tmUse.Start();
-			FindMenu(mainForm.Menu, sEntry).PerformClick();
+			MainFormTests.FindMenu(mainForm.Menu, sEntry).PerformClick();
 			tmUse.Dispose();
 			if (exFailure != null)
 				throw new Exception(sEntry + ": " + exFailure.Message, exFailure);
@@ -291,7 +285,7 @@ namespace DiskDemon.Tests
 				string sAnalysis = NativeOutput(() =>
 				{
 					mainForm.m_lvDiskItems.Items[1].Selected = true;
-					FindMenu(mainForm.Menu, "Analyze").PerformClick();
+					MainFormTests.FindMenu(mainForm.Menu, "Analyze").PerformClick();
 				}, sOut => Directory.Exists("Reports") && Directory.GetFiles("Reports").Length == 2);
 				Assert.DoesNotContain("[NOTE]", sAnalysis);
 			}, fnOpen => sOpened = NativeOutput(fnOpen, sOut => sOut.Contains("[NOTE] D: opened")));
