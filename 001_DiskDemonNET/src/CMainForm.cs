@@ -67,12 +67,13 @@ namespace DiskDemonNET
 		private System.Windows.Forms.MenuItem m_mnuHelpAbout;
 		private System.Windows.Forms.Timer m_tmRunTime;
 
-		// Per volume: the job thread, its control events, its run time and percent done.
+		// Per volume: the job thread, its control events, its run time, percent done and progress bar.
 		private Thread[] m_aJobThreads = new Thread[MAX_VOLUMES];
 		private CThreadControlEvents[] m_aThreadControl = new CThreadControlEvents[MAX_VOLUMES];
 		private Stopwatch[] m_aswRunTime = new Stopwatch[MAX_VOLUMES];
 		private double[] m_afPercent = new double[MAX_VOLUMES];
 		private string[] m_asOperation = new string[MAX_VOLUMES];
+		private ProgressBar[] m_apbProgress = new ProgressBar[MAX_VOLUMES];
 		private int m_nSelectedIndex = -1;
 
 		public CMainForm()
@@ -357,7 +358,8 @@ namespace DiskDemonNET
 					((UInt32)TASK_STATE.TASK_INACTIVE).ToString(),
 					((UInt32)CDefrag.VOLUME_STATES.VOLUME_STATUS_UNINITIALIZED).ToString() });
 				m_lvDiskItems.Items.Add(lvItem);
-				m_lvDiskItems.AddEmbeddedControl(new ProgressBar(), (int)DEFRAG_COLUMNS.PROGRESS_COLUMN, i);
+				m_apbProgress[i] = new ProgressBar();
+				m_lvDiskItems.AddEmbeddedControl(m_apbProgress[i], (int)DEFRAG_COLUMNS.PROGRESS_COLUMN, i);
 				m_aswRunTime[i] = new Stopwatch();
 			}
 
@@ -484,14 +486,7 @@ namespace DiskDemonNET
 			lvItem.SubItems[(int)DEFRAG_COLUMNS.TASK_STATE_COLUMN].Text = ulState.ToString();
 			lvItem.SubItems[(int)DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text = oStats.ulVolumeState.ToString();
 
-			foreach (Control ctlCell in m_lvDiskItems.Controls)
-			{
-				ProgressBar pbCell = ctlCell as ProgressBar;
-				if (pbCell != null && pbCell.Bounds.IntersectsWith(lvItem.Bounds))
-				{
-					pbCell.Value = Math.Min(100, Convert.ToInt32(oStats.fPercentComplete));
-				}
-			}
+			m_apbProgress[i].Value = Math.Min(100, Convert.ToInt32(oStats.fPercentComplete));
 
 			if (i == m_nSelectedIndex)
 			{
