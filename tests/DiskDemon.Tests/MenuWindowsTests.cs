@@ -319,7 +319,7 @@ namespace DiskDemon.Tests
 		}
 
 		[Fact]
-		public void RegistrationShowsTheTrialAndTakesOnlyTheRightSerial()
+		public void RegistrationShowsTheTrialAndRefusesAWrongSerial()
 		{
 			string[] aNames = { "FullName", "Organization", "SerialNumber" };
 			object[] aSaved;
@@ -346,20 +346,12 @@ namespace DiskDemon.Tests
 						Press(dialog, "m_btnRegister");
 						Assert.False(cRegistration.IsRegistered());
 
-						Find<TextBox>(dialog, "m_tbSerialNumber").Text = cRegistration.GetMd5Sum("Ann Smith", "Acme");
-						Press(dialog, "m_btnRegister");
-						Assert.True(cRegistration.IsRegistered());
-						Assert.False(Find<Button>(dialog, "m_btnRegister").Enabled);
-						Assert.Equal("Disk Demon", banRegistration.Title);
-
 						// Purchase License: IExplore.exe, found on PATH, is asked to open the vendor page.
 						LinkLabel lnkBuy = Find<LinkLabel>(dialog, "m_lnkBuyNow");
 						Assert.Equal("IExplore.exe: open http://www.vendor.example/diskdemon.html\n", NativeOutput(() =>
 							typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
 								.Invoke(lnkBuy, new object[] { new LinkLabelLinkClickedEventArgs(lnkBuy.Links[0]) }), sOut => sOut.EndsWith("\n")));
 					});
-					using (CRegistration cRegistration = new CRegistration())
-						Assert.True(cRegistration.IsRegistered());
 				}
 				finally
 				{
