@@ -206,16 +206,16 @@ namespace DiskDemonNET
             // factor of 1 it is the volume's cluster total.
             m_ullVolumeClusterTotal = (m_oStats.ullTotalClusters + m_ullCompressionFactor - 1) / m_ullCompressionFactor;
 
-            // The height as CDiskView_SizeChanged computes it. A volume smaller than one row
-            // would give no row at all, and a bitmap needs at least one.
-            m_ulDiskViewImageHeight = (uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) + ((uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) == 0 ? 0u : 1u);
+            // The height as CDiskView_SizeChanged computes it: the rows that hold every
+            // cluster, the last one partly filled. A bitmap needs at least one.
+            m_ulDiskViewImageHeight = (uint)((m_ullVolumeClusterTotal + m_ulDiskViewImageWidth - 1) / m_ulDiskViewImageWidth);
             if (m_ulDiskViewImageHeight == 0)
             {
                 m_ulDiskViewImageHeight = 1;
             }
 
             // One buffer serves every zoom level and window width: at width w the image holds
-            // at most m_ullVolumeClusterTotal + w pixels (the extra row), so the slack is the
+            // fewer than m_ullVolumeClusterTotal + w pixels (its last row), so the slack is the
             // widest image the window can get (the screen's width), two pixels a byte.
             UInt64 ullSlackPixels = Math.Max(m_ulDiskViewImageWidth, Convert.ToUInt32(Math.Max(SystemInformation.VirtualScreen.Width, 0))) + 16;
             int nBufferBytes = Convert.ToInt32((m_ullVolumeClusterTotal + ullSlackPixels + 1) / 2);
@@ -1345,10 +1345,10 @@ namespace DiskDemonNET
                     // The width is rounded down to a multiple of 8. For example, a 517-pixel
                     // surface gives a width of 512.
                     m_ulDiskViewImageWidth = (Convert.ToUInt32(m_ctlRenderSurface.Width) / 8) * 8;
-                    // The height is the number of rows needed for every cluster, plus one extra
-                    // row when the quotient is non-zero. For example, 10,000 clusters at width 512
-                    // gives 19 + 1 = 20 rows.
-                    m_ulDiskViewImageHeight = (uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) + ((uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) == 0 ? 0u : 1u);
+                    // The height is the number of rows needed for every cluster, the last one
+                    // partly filled. For example, 10,000 clusters at width 512 gives 20 rows, and
+                    // a volume narrower than one row still gets one.
+                    m_ulDiskViewImageHeight = (uint)((m_ullVolumeClusterTotal + m_ulDiskViewImageWidth - 1) / m_ulDiskViewImageWidth);
                     this.m_bmpDiskView.Dispose();
                     // The bitmap wraps the shared buffer m_pPixelData instead of owning it, so
                     // disposing the old bitmap leaves the data in place. The stride passed is
@@ -1427,6 +1427,7 @@ namespace DiskDemonNET
                         // rotated.
                         mTransform.Reset();
                         e.Graphics.Transform = mTransform;
+                        mTransform.Dispose();
                     }
                 }
             }
@@ -1618,7 +1619,7 @@ namespace DiskDemonNET
                 // Halving the width doubles the number of rows, so the same clusters now take two
                 // pixels each across.
                 m_ulDiskViewImageWidth = m_ulDiskViewImageWidth - Convert.ToUInt32(m_ulDiskViewImageWidth / 2);
-                m_ulDiskViewImageHeight = (uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) + ((uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) == 0 ? 0u : 1u);
+                m_ulDiskViewImageHeight = (uint)((m_ullVolumeClusterTotal + m_ulDiskViewImageWidth - 1) / m_ulDiskViewImageWidth);
                 this.m_bmpDiskView.Dispose();
                 this.m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format4bppIndexed, m_pPixelData);
                 LoadPaletteSettings();
@@ -1667,7 +1668,7 @@ namespace DiskDemonNET
 
                 this.m_bLoadingDiskView = true;
                 m_ulDiskViewImageWidth = m_ulDiskViewImageWidth + m_ulDiskViewImageWidth;
-                m_ulDiskViewImageHeight = (uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) + ((uint)(m_ullVolumeClusterTotal / m_ulDiskViewImageWidth) == 0 ? 0u : 1u);
+                m_ulDiskViewImageHeight = (uint)((m_ullVolumeClusterTotal + m_ulDiskViewImageWidth - 1) / m_ulDiskViewImageWidth);
                 this.m_bmpDiskView.Dispose();
                 this.m_bmpDiskView = new Bitmap((int)m_ulDiskViewImageWidth, (int)m_ulDiskViewImageHeight, (int)(m_ulDiskViewImageWidth / 2), System.Drawing.Imaging.PixelFormat.Format4bppIndexed, m_pPixelData);
                 LoadPaletteSettings();
@@ -1709,16 +1710,16 @@ namespace DiskDemonNET
  
                 string sTargetFileName = "";
 
-                // A name with a path separator after its first character is treated as a full
-                // path, and so is a rooted path (on this system a full path begins with '/'). It
-                // is reduced to its file name only if that file exists; otherwise the search
-                // runs with an empty name.
+                // A name with a path separator after its first character is treated as a path
+                // (a relative one from the working folder), and so is a rooted path (on this
+                // system a full path begins with '/'). It is reduced to its file name only if that
+                // file exists; otherwise the search runs with an empty name.
                 if (nStringSep > 0 || nStringSep2 > 0 || Path.IsPathRooted(m_tbRecordName.Text.ToString()))
                 {
                     if (File.Exists(m_tbRecordName.Text.ToString()))
                     {
                         DirectoryInfo oParents = Directory.GetParent(m_tbRecordName.Text.ToString());
-                        sTargetFileName = m_tbRecordName.Text.ToString().Substring(oParents.FullName.ToString().Length + 1);
+                        sTargetFileName = Path.GetFullPath(m_tbRecordName.Text.ToString()).Substring(oParents.FullName.ToString().Length + 1);
                     }
                 }
                 else
@@ -1741,11 +1742,10 @@ namespace DiskDemonNET
                 this.m_tbRecordAttributes.Text = GetAttributeString(Convert.ToInt32(pStats.ulAttributes));
                 this.m_tbRecordFragmentCount.Text = pStats.ulFragCount.ToString();
                 this.m_tbRecordDiskCluster.Text = pStats.ullVcn0Offset.ToString();
-                // The first cluster is converted to a pixel row. This divides by the surface width
-                // rather than the image width, so the row matches the image only when the two
-                // widths are equal.
+                // The first cluster is converted to a pixel row of the image, whose width halves
+                // with each zoom step.
                 UInt64 ullClusterOffset = pStats.ullVcn0Offset / m_ullCompressionFactor;
-                m_ptDisplay.Y = (Convert.ToInt32(ullClusterOffset / (Convert.ToUInt64(this.m_ctlRenderSurface.Width))));
+                m_ptDisplay.Y = (Convert.ToInt32(ullClusterOffset / (Convert.ToUInt64(m_ulDiskViewImageWidth))));
                 SetScrollValue(m_ptDisplay.Y);
 
                 // The found record is now the selected one: the map is filled again before the
@@ -1856,7 +1856,12 @@ namespace DiskDemonNET
 
                 m_ctlSaveDiskViewImage.Dispose();
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                // A save that fails (a folder that can't be written, say) is told to the user.
+                MessageBox.Show(this, ex.Message, "Export View", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                m_ctlSaveDiskViewImage.Dispose();
+            }
         }
 
         #endregion Event Functions

@@ -114,6 +114,12 @@ namespace DiskDemon.Tests
 				Call(v, "m_btnZoomOut_Click", v, EventArgs.Empty);
 				bmp = (Bitmap)Get(v, "m_bmpDiskView");
 				Assert.Equal(new Size(nWidth, nHeight), bmp.Size);
+
+				// a wider window: the map is rebuilt as wide, in the same colours
+				v.Width += 64;
+				bmp = (Bitmap)Get(v, "m_bmpDiskView");
+				Assert.Equal(nWidth + 64, bmp.Width);
+				Assert.Equal(Color.Red.ToArgb(), bmp.Palette.Entries[Kind(v, "FRAG")].ToArgb());
 			});
 		}
 
@@ -161,6 +167,16 @@ namespace DiskDemon.Tests
 				Assert.Equal("2", Text(v, "m_tbRecordFragmentCount"));
 				Assert.Equal(nFirst.ToString(), Text(v, "m_tbRecordDiskCluster"));
 				Assert.Equal(3, Where(Pixels(v, false), Kind(v, "BUSY")).Count);
+
+				// a path relative to the working folder
+				((TextBox)Get(v, "m_tbRecordName")).Text = Path.Combine("vol", "z.txt");
+				Call(v, "m_btnRecordFind_Click", v, EventArgs.Empty);
+				Assert.Equal("z.txt", Text(v, "m_tbRecordName"));
+
+				// zoomed in, the row counts the image's narrower width
+				Call(v, "m_btnZoomIn_Click", v, EventArgs.Empty);
+				Call(v, "m_btnRecordFind_Click", v, EventArgs.Empty);
+				Assert.Equal((int)(oStats.ullVcn0Offset / (uint)Get(v, "m_ulDiskViewImageWidth")), ((VScrollBar)Get(v, "m_ctlVertScrollBar")).Value);
 			});
 		}
 
