@@ -255,15 +255,13 @@ namespace DiskDemonNET
 
 				case  (uint)TASK_STATE.TASK_PAUSE:	
 					m_gGraphic.FillRectangle(m_sbrColor1, m_nXOffset - 117, 189, 3, 10);
-					// The pause case reads the state column again only to choose the time unit,
-					// and it overwrites m_ulState, so a later Display draws by the column's state
-					// and not the pause symbol until SetVolumeID or a new instance re-applies the
-					// "Paused" check.
+					// The pause case reads the state column again only to choose the time unit;
+					// m_ulState keeps the pause, so a later Display draws the pause symbol again.
 					m_gGraphic.FillRectangle(m_sbrColor1, m_nXOffset - 112, 189, 3, 10);			
 					
-					m_ulState = Convert.ToUInt32(m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[6].Text.ToString());
+					uint ulColumnState = Convert.ToUInt32(m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[6].Text.ToString());
 
-					if(m_ulState == (uint)TASK_STATE.TASK_ACTIVE)
+					if(ulColumnState == (uint)TASK_STATE.TASK_ACTIVE)
 					{
 						m_gGraphic.DrawString("m:s", m_fnTitleReg, m_sbrColor1, m_nXOffset - 50, 193);
 					}

@@ -1160,8 +1160,7 @@ namespace DiskDemonNET
 			SaveFilterOptions();
 			SaveDiskPrioritySettings();
 			
-			// Apply is the only place the growth thresholds are copied from their text boxes. Ok
-			// saves them only if Apply was pressed earlier.
+			// The growth thresholds are copied from their text boxes here and by Ok.
 			if(this.LoggingMaxMBTextBox.Text != null)
 				m_cfgLogging.Set("MAX_SIZE_MB", this.LoggingMaxMBTextBox.Text );
 				
@@ -1176,6 +1175,13 @@ namespace DiskDemonNET
 			SaveDefragOptions();
 			SaveFilterOptions();
 			SaveDiskPrioritySettings();
+
+			if(this.LoggingMaxMBTextBox.Text != null)
+				m_cfgLogging.Set("MAX_SIZE_MB", this.LoggingMaxMBTextBox.Text );
+
+			if(this.LoggingMaxHoursTextBox.Text != null)
+				m_cfgLogging.Set("MAX_TIME_PERIOD_HOURS", this.LoggingMaxHoursTextBox.Text );
+
 			// The checkbox and track bar handlers write into m_cfgLogging as soon as they change.
 			// This Save is what puts those changes on disk.
 			m_cfgSrcLogging.Save();		

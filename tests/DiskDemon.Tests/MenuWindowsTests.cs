@@ -272,6 +272,7 @@ namespace DiskDemon.Tests
 				{
 					Find<CheckBox>(dialog, "LoggingInfoCheckBox").Checked = false;
 					Find<CheckBox>(dialog, "LoggigOverwriteCheckBox").Checked = true;
+					Find<TextBox>(dialog, "LoggingMaxMBTextBox").Text = "50";
 					Press(dialog, "OptionsOkButton");
 					// Warnings, errors and the debug bit of the ini's LOG_LEVEL 1.
 					Assert.Equal(0x00030200U, ((COptionsForm)dialog).m_ulLogFlag);
@@ -280,6 +281,7 @@ namespace DiskDemon.Tests
 				Assert.Equal("0", cfgLogging.Get("LOG_INCLUDE_INFO"));
 				Assert.Equal("1", cfgLogging.Get("LOG_INCLUDE_WARN"));
 				Assert.Equal("1", cfgLogging.Get("LOG_OVERWRITE"));
+				Assert.Equal("50", cfgLogging.Get("MAX_SIZE_MB"));
 
 				// Both volumes analysed: their reports are written, with no note printed.
 				string sAnalysis = NativeOutput(() =>
