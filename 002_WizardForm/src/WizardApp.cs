@@ -459,7 +459,9 @@ namespace WizardForm
 					m_wpSecurity.m_tbUserName.Text = m_wpSecurity.m_tbUserName.Text.Insert(0,Environment.UserDomainName+"\\");
 				}
 			}
-			// Validate the password
+			// Validate the password. Each pass decides the account anew, so a password given
+			// after going Back is used instead of SYSTEM.
+			m_bUseSystemAccount = false;
 			if (m_wpSecurity.m_tbPassword.Text == "")
 			{
 				m_wpSecurity.m_tbPassword.BackColor = Color.MediumVioletRed;
@@ -509,8 +511,8 @@ namespace WizardForm
 				bCanContinue = false;
 			}
 
-			// Each successful pass adds more rows to the summary list without clearing it. Going
-			// Back and then Next again leaves duplicate rows.
+			// Each successful pass fills the summary list anew, so going Back and then Next
+			// again leaves no duplicate rows.
 			if(bCanContinue == false)
 			{
 				// Key fields weren't filled so cancel finish
@@ -521,7 +523,7 @@ namespace WizardForm
 				// Fill in end page
 
                 // Store multiple disks in "Task Details" list control
- 
+                m_wpEnd.m_lvTaskDetails.Items.Clear();
                 ListViewItem lvTaskItem = m_wpEnd.m_lvTaskDetails.Items.Add("Defragment -");
                 lvTaskItem.SubItems[0].ForeColor = Color.Black;
                 // Every header row creates a new Font object. The face name "Ariel" is passed as
@@ -813,15 +815,15 @@ namespace WizardForm
                 string strRoot = "Schedule";
 				// An existing job file is reused. Its "Schedule" section is removed and added
 				// again empty, so keys from an earlier run of the same job do not mix with the new
-				// ones.
+				// ones; a file with no such section (the options' job, say) gets one.
 				if(File.Exists(".\\Job\\" + m_wpOne.m_tbTaskName.Text + ".xml") == true)
 				{
 					m_xmlSrcSchedule = new XmlConfigSource(".\\Job\\" + m_wpOne.m_tbTaskName.Text + ".xml");
 					if(m_xmlSrcSchedule.Configs.Contains(m_xmlSrcSchedule.Configs[strRoot]))
 					{
 						m_xmlSrcSchedule.Configs.Remove(m_xmlSrcSchedule.Configs[strRoot]);
-						m_xmlSrcSchedule.AddConfig(strRoot);
 					}
+					m_xmlSrcSchedule.AddConfig(strRoot);
 					m_cfgSchedule = m_xmlSrcSchedule.Configs[strRoot];
 				}
 				else
@@ -1287,15 +1289,18 @@ namespace WizardForm
                     // Save the task including the execution account
                     try
                     {
-                        // A failure to set the account or save is only written to the console. The
-                        // code after this still runs: it may call schtasks, Run() and save the XML
-                        // for a task that may not have been saved.
                         newTask.SetAccountInformation(m_wpSecurity.m_tbUserName.Text, m_wpSecurity.m_tbPassword.Text);
                         newTask.Save(strMasterTask);
                     }
                     catch (System.Exception exSetAccountInformation)
                     {
                         Console.WriteLine("SetAccountInformatio() " + exSetAccountInformation.ToString());
+
+                        // The task was not saved: the user is told and the wizard stays open, with
+                        // no account change, run or job file for a task that does not exist.
+                        System.Windows.Forms.MessageBox.Show(this, exSetAccountInformation.Message, "Invalid authentication for Task Scheduler.", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        e.Cancel = true;
+                        return;
                     }
 
                     // m_bUseSystemAccount is set only when the user accepted an empty password on

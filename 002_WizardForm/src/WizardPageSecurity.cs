@@ -79,14 +79,14 @@ namespace WizardForm
 			this.m_tbUserName.Size = new System.Drawing.Size(160, 20);
 			this.m_tbUserName.TabIndex = 1;
 			this.m_tbUserName.Text = "";
-			this.m_tbUserName.MaxLength = 16;
+			this.m_tbUserName.MaxLength = 256;
 			this.m_tbUserName.TextChanged += new System.EventHandler(this.m_tbUserName_TextChanged);
 			// 
 			// m_tbPassword
 			// 
 			this.m_tbPassword.Location = new System.Drawing.Point(128, 128);
 			this.m_tbPassword.Name = "m_tbPassword";
-			this.m_tbPassword.MaxLength = 16;
+			this.m_tbPassword.MaxLength = 256;
 			this.m_tbPassword.PasswordChar = '*';
 			this.m_tbPassword.Size = new System.Drawing.Size(160, 20);
 			this.m_tbPassword.TabIndex = 2;
@@ -97,7 +97,7 @@ namespace WizardForm
 			// 
 			this.m_tbPasswordConfirm.Location = new System.Drawing.Point(128, 152);
 			this.m_tbPasswordConfirm.Name = "m_tbPasswordConfirm";
-			this.m_tbPasswordConfirm.MaxLength = 16;
+			this.m_tbPasswordConfirm.MaxLength = 256;
 			this.m_tbPasswordConfirm.PasswordChar = '*';
 			this.m_tbPasswordConfirm.Size = new System.Drawing.Size(160, 20);
 			this.m_tbPasswordConfirm.TabIndex = 3;

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Nini.Config;
 using WizardForm;
@@ -35,9 +36,18 @@ namespace DiskDemon.Tests
 			Application.DoEvents();
 		}
 
+		// Types the text as a user does, a WM_CHAR a key: the box's length limit applies.
+		private static void Type(TextBox tbBox, string sText)
+		{
+			MethodInfo miWndProc = typeof(TextBox).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+			foreach (char cKey in sText)
+				miWndProc.Invoke(tbBox, new object[] { Message.Create(tbBox.Handle, 0x102, (IntPtr)cKey, IntPtr.Zero) });
+		}
+
 		// From the start page: names the task, picks the frequency (null keeps the preset one),
-		// fills the frequency page, gives the account and presses Finish.
-		private static void Schedule(WizardApp wizard, string sName, Func<WizardPageOne, RadioButton> fnFrequency, Action fnFill)
+		// fills the frequency page, gives the account and presses Finish (bSaved: the wizard
+		// closes).
+		private static void Schedule(WizardApp wizard, string sName, Func<WizardPageOne, RadioButton> fnFrequency, Action fnFill, bool bSaved = true)
 		{
 			Press(wizard, "nextButton");
 			WizardPageOne wpOne = Page<WizardPageOne>(wizard);
@@ -57,7 +67,7 @@ namespace DiskDemon.Tests
 			Press(wizard, "nextButton");
 			Assert.True(Page<WizardPageEnd>(wizard).Visible);
 			Press(wizard, "finishButton");
-			Assert.True(wizard.IsDisposed);
+			Assert.Equal(bSaved, wizard.IsDisposed);
 		}
 
 		private static string[] TaskLines(string sName)
@@ -162,12 +172,16 @@ namespace DiskDemon.Tests
 				Press(wizard, "nextButton");
 				Assert.True(wpMonthly.Visible);
 
-				// Passwords that differ.
+				// A long account and password are typed whole; passwords that differ.
 				wpMonthly.m_chkJan.Checked = true;
 				Press(wizard, "nextButton");
 				WizardPageSecurity wpSecurity = Page<WizardPageSecurity>(wizard);
 				Assert.True(wpSecurity.Visible);
-				wpSecurity.m_tbPassword.Text = "one";
+				wpSecurity.m_tbUserName.Text = "";
+				Type(wpSecurity.m_tbUserName, @"CORPORATE\administrator.jones");
+				Type(wpSecurity.m_tbPassword, "correct-horse-battery-staple");
+				Assert.Equal(@"CORPORATE\administrator.jones", wpSecurity.m_tbUserName.Text);
+				Assert.Equal("correct-horse-battery-staple", wpSecurity.m_tbPassword.Text);
 				wpSecurity.m_tbPasswordConfirm.Text = "two";
 				Press(wizard, "nextButton");
 				Assert.True(wpSecurity.Visible);
@@ -206,6 +220,8 @@ namespace DiskDemon.Tests
 			using (new TestFolder())
 			{
 				CDefragRecord cdrRecord = new CDefragRecord { VolumeName = "C:", RecordName = "y.txt", RecordPath = "/x/y.txt" };
+				// A job file of that name with no Schedule section yet.
+				File.WriteAllText(Path.Combine("Job", "Record.xml"), "<Nini><Section Name=\"DegragSettings\" /></Nini>");
 				using (WizardApp wizard = Open(0, cdrRecord))
 				{
 					Schedule(wizard, "Record", wpOne => wpOne.m_rbFrequencyMonthly, () =>
@@ -260,8 +276,30 @@ namespace DiskDemon.Tests
 				string sToday = DateTime.Today.ToString("yyyy-MM-dd");
 				using (WizardApp wizard = Open(0, new ListViewItem("C:")))
 				{
+					// A task that can't be saved (a file stands where the Tasks folder goes): the
+					// error is shown, the wizard stays open, no job file is written.
+					File.WriteAllText("Tasks", "");
+					string sShown = null;
+					Timer tmClose = new Timer { Interval = 200 };
+					tmClose.Tick += delegate
+					{
+						Form fMessage = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Invalid authentication for Task Scheduler.");
+						if (fMessage != null)
+						{
+							sShown = fMessage.Text;
+							fMessage.Close();
+						}
+					};
+					tmClose.Start();
 					Schedule(wizard, "Once", wpOne => wpOne.m_rbFrequencyOnce,
-						() => Page<WizardPageOnce>(wizard).m_dtStartTime.Value = DateTime.Today);
+						() => Page<WizardPageOnce>(wizard).m_dtStartTime.Value = DateTime.Today, false);
+					tmClose.Dispose();
+					Assert.NotNull(sShown);
+					Assert.False(File.Exists(Path.Combine("Job", "Once.xml")));
+
+					File.Delete("Tasks");
+					Press(wizard, "finishButton");
+					Assert.True(wizard.IsDisposed);
 				}
 
 				string[] aTask = TaskLines("Once 0");
