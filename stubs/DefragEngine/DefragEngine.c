@@ -8,7 +8,7 @@
  *
  * Volumes:  DISKDEMON_VOLUMES="C=/some/folder;D=/other/folder"  (unset or empty: C on ".").
  * Build:    gcc -shared -fPIC -O2 -Wall -o libDefragEngine.so DefragEngine.c
- * Contract: 001_DiskDemonNET/src/CDefrag.cs. Every call but GetVolumeLetters takes the address
+ * Contract: DiskDemonNET/src/CDefrag.cs. Every call but GetVolumeLetters takes the address
  *           of the caller's ID slot first; the handle is read from it and written back to it.
  *
  * Layout of a volume (clusters of 4096 bytes):
