@@ -13,7 +13,7 @@ using Xunit;
 namespace DiskDemon.Tests
 {
 	/// <summary>
-	/// The Disk View (J4-J8) opened as the main window opens it: a volume folder made by the test,
+	/// The Disk View opened as the main window opens it: a volume folder made by the test,
 	/// Action > Analyze run to its end, then Action > Disk View. The view's controls and handlers
 	/// are private: they are reached by reflection, a click is its MouseDown handler.
 	/// </summary>
@@ -82,7 +82,7 @@ namespace DiskDemon.Tests
 		}
 
 		[Fact]
-		public void J4_MapInIniColoursFollowsEngineAndZooms()
+		public void MapInIniColoursFollowsEngineAndZooms()
 		{
 			Run((v, main, sVol) =>
 			{
@@ -124,7 +124,7 @@ namespace DiskDemon.Tests
 		}
 
 		[Fact]
-		public void J5_ClickShowsTheRecordAndSelectsIt()
+		public void ClickShowsTheRecordAndSelectsIt()
 		{
 			Run((v, main, sVol) =>
 			{
@@ -145,7 +145,7 @@ namespace DiskDemon.Tests
 		}
 
 		[Fact]
-		public void J6_SearchByNameAndByFullPath()
+		public void SearchByNameAndByFullPath()
 		{
 			Run((v, main, sVol) =>
 			{
@@ -181,7 +181,7 @@ namespace DiskDemon.Tests
 		}
 
 		[Fact]
-		public void J7_ExportViewWritesThePng()
+		public void ExportViewWritesThePng()
 		{
 			Run((v, main, sVol) =>
 			{
@@ -218,7 +218,7 @@ namespace DiskDemon.Tests
 		}
 
 		[Fact]
-		public void J8_DefragOpensTheWizardForTheRecord()
+		public void DefragOpensTheWizardForTheRecord()
 		{
 			Run((v, main, sVol) =>
 			{
@@ -239,7 +239,7 @@ namespace DiskDemon.Tests
 		}
 
 		[Fact]
-		public void Rules_AttributeFlagsAndFreeClickClears()
+		public void AttributeFlagsAndFreeClickClears()
 		{
 			Run((v, main, sVol) =>
 			{
