@@ -25,7 +25,7 @@ namespace DiskDemonNET
 		private string m_sLabel = "";
 		private bool m_bIsValid = false;
 		private string m_sOperation = "";
-		private uint m_ulState = 11;
+		private uint m_ulState = (uint)TASK_STATE.TASK_INACTIVE;
 		private double m_fRunPercent = 0.0f;
 
 		private Graphics m_gGraphic = null;
@@ -56,16 +56,16 @@ namespace DiskDemonNET
 				// index must be within both that array and the list view items.
 				CDefrag.GetVolumeStatistics( out m_cMainFrm.m_aIDefragID[nVolumeID], ref m_oStats );					
 
-				m_sDrive = m_cMainFrm.m_lvDiskItems.Items[nVolumeID].SubItems[0].Text.ToString();
-				m_sLabel = m_cMainFrm.m_lvDiskItems.Items[nVolumeID].SubItems[1].Text.ToString();
-				m_sOperation = m_cMainFrm.m_lvDiskItems.Items[nVolumeID].SubItems[2].Text.ToString();				
+				m_sDrive = m_cMainFrm.m_lvDiskItems.Items[nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DRIVE_COLUMN].Text;
+				m_sLabel = m_cMainFrm.m_lvDiskItems.Items[nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.LABEL_COLUMN].Text;
+				m_sOperation = m_cMainFrm.m_lvDiskItems.Items[nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.OPERATION_COLUMN].Text;				
 
-                // Column 6 must hold an unsigned decimal number; Convert.ToUInt32 throws on other
-                // text or on a negative value.
-                m_ulState = Convert.ToUInt32(m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[6].Text.ToString());
+                // The task state column must hold an unsigned decimal number; Convert.ToUInt32
+                // throws on other text or on a negative value.
+                m_ulState = Convert.ToUInt32(m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.TASK_STATE_COLUMN].Text);
 
 				// The "Paused" operation text overrides the numeric state so the pause symbol is
-				// drawn, whatever column 6 holds.
+				// drawn, whatever the task state column holds.
 				if(m_sOperation == "Paused")
 				{
 					m_ulState = (uint)TASK_STATE.TASK_PAUSE;
@@ -123,11 +123,11 @@ namespace DiskDemonNET
 
 				CDefrag.GetVolumeStatistics( out m_cMainFrm.m_aIDefragID[m_nVolumeID], ref m_oStats );					
 
-				m_sDrive = m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[0].Text.ToString();
-				m_sLabel = m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[1].Text.ToString();
-				m_sOperation = m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[2].Text.ToString();				
+				m_sDrive = m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DRIVE_COLUMN].Text;
+				m_sLabel = m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.LABEL_COLUMN].Text;
+				m_sOperation = m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.OPERATION_COLUMN].Text;				
 
-				m_ulState = Convert.ToUInt32(m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[6].Text.ToString());
+				m_ulState = Convert.ToUInt32(m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.TASK_STATE_COLUMN].Text);
 
 				// As in the constructor, the "Paused" text wins over the numeric state column.
 				if(m_sOperation == "Paused")
@@ -259,7 +259,7 @@ namespace DiskDemonNET
 					// m_ulState keeps the pause, so a later Display draws the pause symbol again.
 					m_gGraphic.FillRectangle(m_sbrColor1, m_nXOffset - 112, 189, 3, 10);			
 					
-					uint ulColumnState = Convert.ToUInt32(m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[6].Text.ToString());
+					uint ulColumnState = Convert.ToUInt32(m_cMainFrm.m_lvDiskItems.Items[m_nVolumeID].SubItems[(int)CMainForm.DEFRAG_COLUMNS.TASK_STATE_COLUMN].Text);
 
 					if(ulColumnState == (uint)TASK_STATE.TASK_ACTIVE)
 					{
