@@ -76,7 +76,7 @@ namespace DiskDemonNET
         private System.Windows.Forms.Button m_btnLegendSystem = null;
         private System.Windows.Forms.Label m_labLegendFragmented;
         private System.Windows.Forms.Label m_labLegendSystem;
-        private System.Windows.Forms.Label m_labLegendDirectory;
+        private System.Windows.Forms.Label m_labLegendFree;
         private System.Windows.Forms.Button m_btnLegendOptimized;
         private System.Windows.Forms.Label m_labLegendOptimized;
         private System.Windows.Forms.Button m_btnLegendStatic;
@@ -133,7 +133,7 @@ namespace DiskDemonNET
         private System.Windows.Forms.Button m_btnLegendNormal;
         private System.Windows.Forms.Label m_labNormalData;
         private System.Windows.Forms.Button m_btnLegendDirectory;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label m_labLegendDirectory;
         private System.Windows.Forms.Panel m_ctlLegendPanel;
         private System.Windows.Forms.StatusBar m_ctlDiskViewStatus;
         private System.Windows.Forms.StatusBarPanel m_sbpFileCount;
@@ -248,9 +248,9 @@ namespace DiskDemonNET
 
         private void UpdateStatusBar()
         {
-            if ((m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text.ToString() == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_UNINITIALIZED)).ToString()) ||
-                (m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text.ToString() == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_READY_TO_DEFRAG)).ToString()) ||
-                (m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text.ToString() == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_IN_USE)).ToString()))
+            if ((m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_UNINITIALIZED)).ToString()) ||
+                (m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_READY_TO_DEFRAG)).ToString()) ||
+                (m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_IN_USE)).ToString()))
             {
                 m_oStats = new VOLUME_STATISTICS();
                 CDefrag.GetVolumeStatistics(out m_pMain.m_aIDefragID[m_nSelectedIndex], ref m_oStats);
@@ -404,13 +404,13 @@ namespace DiskDemonNET
             this.m_btnLegendOptimized = new System.Windows.Forms.Button();
             this.m_labLegendOptimized = new System.Windows.Forms.Label();
             this.m_btnLegendFree = new System.Windows.Forms.Button();
-            this.m_labLegendDirectory = new System.Windows.Forms.Label();
+            this.m_labLegendFree = new System.Windows.Forms.Label();
             this.m_labLegendFragmented = new System.Windows.Forms.Label();
             this.m_btnLegendSystem = new System.Windows.Forms.Button();
             this.m_btnLegendFragmented = new System.Windows.Forms.Button();
             this.m_labLegendSystem = new System.Windows.Forms.Label();
             this.m_btnLegendMod = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
+            this.m_labLegendDirectory = new System.Windows.Forms.Label();
             this.m_btnLegendDirectory = new System.Windows.Forms.Button();
             this.m_labModData = new System.Windows.Forms.Label();
             this.m_labNormalData = new System.Windows.Forms.Label();
@@ -742,13 +742,13 @@ namespace DiskDemonNET
             this.m_ctlLegendPanel.Controls.Add(this.m_btnLegendOptimized);
             this.m_ctlLegendPanel.Controls.Add(this.m_labLegendOptimized);
             this.m_ctlLegendPanel.Controls.Add(this.m_btnLegendFree);
-            this.m_ctlLegendPanel.Controls.Add(this.m_labLegendDirectory);
+            this.m_ctlLegendPanel.Controls.Add(this.m_labLegendFree);
             this.m_ctlLegendPanel.Controls.Add(this.m_labLegendFragmented);
             this.m_ctlLegendPanel.Controls.Add(this.m_btnLegendSystem);
             this.m_ctlLegendPanel.Controls.Add(this.m_btnLegendFragmented);
             this.m_ctlLegendPanel.Controls.Add(this.m_labLegendSystem);
             this.m_ctlLegendPanel.Controls.Add(this.m_btnLegendMod);
-            this.m_ctlLegendPanel.Controls.Add(this.label3);
+            this.m_ctlLegendPanel.Controls.Add(this.m_labLegendDirectory);
             this.m_ctlLegendPanel.Controls.Add(this.m_btnLegendDirectory);
             this.m_ctlLegendPanel.Controls.Add(this.m_labModData);
             this.m_ctlLegendPanel.Controls.Add(this.m_labNormalData);
@@ -836,14 +836,14 @@ namespace DiskDemonNET
             this.m_btnLegendFree.TabIndex = 24;
             this.m_ttToolTips.SetToolTip(this.m_btnLegendFree, "Represents unallocated free space on the volume.");
             // 
-            // m_labLegendDirectory
+            // m_labLegendFree
             // 
-            this.m_labLegendDirectory.Location = new System.Drawing.Point(104, 24);
-            this.m_labLegendDirectory.Name = "m_labLegendDirectory";
-            this.m_labLegendDirectory.Size = new System.Drawing.Size(40, 16);
-            this.m_labLegendDirectory.TabIndex = 25;
-            this.m_labLegendDirectory.Text = "Free";
-            this.m_ttToolTips.SetToolTip(this.m_labLegendDirectory, "Represents unallocated free space on the volume.");
+            this.m_labLegendFree.Location = new System.Drawing.Point(104, 24);
+            this.m_labLegendFree.Name = "m_labLegendFree";
+            this.m_labLegendFree.Size = new System.Drawing.Size(40, 16);
+            this.m_labLegendFree.TabIndex = 25;
+            this.m_labLegendFree.Text = "Free";
+            this.m_ttToolTips.SetToolTip(this.m_labLegendFree, "Represents unallocated free space on the volume.");
             // 
             // m_labLegendFragmented
             // 
@@ -890,14 +890,14 @@ namespace DiskDemonNET
             this.m_btnLegendMod.TabIndex = 43;
             this.m_ttToolTips.SetToolTip(this.m_btnLegendMod, "Represents clusters that belong to data that changes often.");
             // 
-            // label3
+            // m_labLegendDirectory
             // 
-            this.label3.Location = new System.Drawing.Point(224, 24);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(56, 16);
-            this.label3.TabIndex = 46;
-            this.label3.Text = "Directory";
-            this.m_ttToolTips.SetToolTip(this.label3, "Represents logical clusters that belong to directory records.");
+            this.m_labLegendDirectory.Location = new System.Drawing.Point(224, 24);
+            this.m_labLegendDirectory.Name = "m_labLegendDirectory";
+            this.m_labLegendDirectory.Size = new System.Drawing.Size(56, 16);
+            this.m_labLegendDirectory.TabIndex = 46;
+            this.m_labLegendDirectory.Text = "Directory";
+            this.m_ttToolTips.SetToolTip(this.m_labLegendDirectory, "Represents logical clusters that belong to directory records.");
             // 
             // m_btnLegendDirectory
             // 
@@ -1705,8 +1705,8 @@ namespace DiskDemonNET
         {
             if (!this.m_bLoadingDiskView)
             {
-                int nStringSep = m_tbRecordName.Text.ToString().IndexOf(@"\");
-                int nStringSep2 = m_tbRecordName.Text.ToString().IndexOf(@"/");
+                int nBackslashSep = m_tbRecordName.Text.IndexOf(@"\");
+                int nSlashSep = m_tbRecordName.Text.IndexOf(@"/");
  
                 string sTargetFileName = "";
 
@@ -1714,24 +1714,24 @@ namespace DiskDemonNET
                 // (a relative one from the working folder), and so is a rooted path (on this
                 // system a full path begins with '/'). It is reduced to its file name only if that
                 // file exists; otherwise the search runs with an empty name.
-                if (nStringSep > 0 || nStringSep2 > 0 || Path.IsPathRooted(m_tbRecordName.Text.ToString()))
+                if (nBackslashSep > 0 || nSlashSep > 0 || Path.IsPathRooted(m_tbRecordName.Text))
                 {
-                    if (File.Exists(m_tbRecordName.Text.ToString()))
+                    if (File.Exists(m_tbRecordName.Text))
                     {
-                        DirectoryInfo oParents = Directory.GetParent(m_tbRecordName.Text.ToString());
-                        sTargetFileName = Path.GetFullPath(m_tbRecordName.Text.ToString()).Substring(oParents.FullName.ToString().Length + 1);
+                        DirectoryInfo oParents = Directory.GetParent(m_tbRecordName.Text);
+                        sTargetFileName = Path.GetFullPath(m_tbRecordName.Text).Substring(oParents.FullName.Length + 1);
                     }
                 }
                 else
                 {
-                    sTargetFileName = m_tbRecordName.Text.ToString();
+                    sTargetFileName = m_tbRecordName.Text;
                 }
 
                 ClearDiskViewPanel();
                 RECORD_STATS pStats = new RECORD_STATS();
                 CDefrag.FindRecordByName(out m_pMain.m_aIDefragID[m_nSelectedIndex], sTargetFileName, ref pStats);
                 m_ulRecordSID = pStats.ulSID;
-                this.m_tbRecordName.Text = pStats.swName.ToString();
+                this.m_tbRecordName.Text = pStats.swName;
 
                 DateTime dtUNIXstat = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
                 dtUNIXstat = dtUNIXstat.AddSeconds(Convert.ToDouble(pStats.ulModTime));
@@ -1810,8 +1810,8 @@ namespace DiskDemonNET
         {
             // While the volume is uninitialized or being analyzed, both views are repainted every
             // second to follow progress. Otherwise the statistics are refreshed every 5 seconds.
-            if (m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text.ToString() == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_UNINITIALIZED)).ToString() ||
-                m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text.ToString() == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_ANALYZING)).ToString() )
+            if (m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_UNINITIALIZED)).ToString() ||
+                m_pMain.m_lvDiskItems.Items[m_nSelectedIndex].SubItems[(int)CMainForm.DEFRAG_COLUMNS.DISK_STATUS_COLUMN].Text == ((UInt32)(CDefrag.VOLUME_STATES.VOLUME_STATUS_ANALYZING)).ToString() )
             {
                 if (this.WindowState != FormWindowState.Minimized)
                 {
