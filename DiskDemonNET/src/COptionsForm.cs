@@ -86,7 +86,7 @@ namespace DiskDemonNET
 		private System.Windows.Forms.Label LoggingMaxMBLabel;
 		private System.Windows.Forms.CheckBox LoggingAppendCheckBox;
 		private System.Windows.Forms.CheckBox LoggingCreateNewCheckBox;
-		private System.Windows.Forms.CheckBox LoggigOverwriteCheckBox;
+		private System.Windows.Forms.CheckBox LoggingOverwriteCheckBox;
 		private System.Windows.Forms.CheckBox LoggingCompressCheckBox;
 		private System.Windows.Forms.FolderBrowserDialog m_ctlFolderBrowserDialog;
 		private System.Windows.Forms.Button LoggingBrowseButton;
@@ -136,11 +136,11 @@ namespace DiskDemonNET
 		public uint m_ulLogFlag = 0 ;
 
 		private string m_sJobFileName= "";
-		private CMainForm m_pThis = null;
-		public COptionsForm(CMainForm pThis, ListViewEx lvVolumes)
+		private CMainForm m_pMain = null;
+		public COptionsForm(CMainForm pMain, ListViewEx lvVolumes)
 		{
 			this.m_lvVolumes = lvVolumes;
-			m_pThis = pThis ;
+			m_pMain = pMain ;
 			InitializeComponent();
 
 			// The job file name is first set to "Default" inside the record filter and disk
@@ -173,7 +173,6 @@ namespace DiskDemonNET
 					// writes for bool values.
 					xmlSource.Alias.AddAlias("True",true);
 					xmlSource.Alias.AddAlias("False",false);
-					cfg.Get("AutoCompress");
 					m_chkAutoCompress.Checked = cfg.GetBoolean("AutoCompress",false) ;
 
 					if(m_chkAutoCompress.Checked)
@@ -381,7 +380,7 @@ namespace DiskDemonNET
 			this.LoggingCreateNewCheckBox.Checked = int.Parse(s)> 0 ;
 
 			s = this.m_cfgLogging.Get("LOG_OVERWRITE","0");
-			this.LoggigOverwriteCheckBox.Checked = int.Parse(s)> 0 ;
+			this.LoggingOverwriteCheckBox.Checked = int.Parse(s)> 0 ;
 
 			s = this.m_cfgLogging.Get("LOG_LEVEL","1");
 			// The track bar range is 0 to 4. A stored level outside that range throws when it is
@@ -462,7 +461,7 @@ namespace DiskDemonNET
 			this.LoggingCompressCheckBox = new System.Windows.Forms.CheckBox();
 			this.LoggingAppendCheckBox = new System.Windows.Forms.CheckBox();
 			this.LoggingCreateNewCheckBox = new System.Windows.Forms.CheckBox();
-			this.LoggigOverwriteCheckBox = new System.Windows.Forms.CheckBox();
+			this.LoggingOverwriteCheckBox = new System.Windows.Forms.CheckBox();
 			this.LoggerThresholdGroupBox = new System.Windows.Forms.GroupBox();
 			this.LoggingMaxHoursTextBox = new System.Windows.Forms.TextBox();
 			this.LoggingMaxHoursLabel = new System.Windows.Forms.Label();
@@ -874,7 +873,7 @@ namespace DiskDemonNET
 			this.LoggerTriggerGroupBox.Controls.Add(this.LoggingCompressCheckBox);
 			this.LoggerTriggerGroupBox.Controls.Add(this.LoggingAppendCheckBox);
 			this.LoggerTriggerGroupBox.Controls.Add(this.LoggingCreateNewCheckBox);
-			this.LoggerTriggerGroupBox.Controls.Add(this.LoggigOverwriteCheckBox);
+			this.LoggerTriggerGroupBox.Controls.Add(this.LoggingOverwriteCheckBox);
 			this.LoggerTriggerGroupBox.Location = new System.Drawing.Point(168, 96);
 			this.LoggerTriggerGroupBox.Name = "LoggerTriggerGroupBox";
 			this.LoggerTriggerGroupBox.Size = new System.Drawing.Size(152, 96);
@@ -910,14 +909,14 @@ namespace DiskDemonNET
 			this.LoggingCreateNewCheckBox.Text = "Create New";
 			this.LoggingCreateNewCheckBox.CheckedChanged += new System.EventHandler(this.LoggingCreateNewCheckBox_CheckedChanged);
 			// 
-			// LoggigOverwriteCheckBox
+			// LoggingOverwriteCheckBox
 			// 
-			this.LoggigOverwriteCheckBox.Location = new System.Drawing.Point(16, 14);
-			this.LoggigOverwriteCheckBox.Name = "LoggigOverwriteCheckBox";
-			this.LoggigOverwriteCheckBox.Size = new System.Drawing.Size(120, 24);
-			this.LoggigOverwriteCheckBox.TabIndex = 9;
-			this.LoggigOverwriteCheckBox.Text = "Overwrite";
-			this.LoggigOverwriteCheckBox.CheckedChanged += new System.EventHandler(this.LoggigOverwriteCheckBox_CheckedChanged);
+			this.LoggingOverwriteCheckBox.Location = new System.Drawing.Point(16, 14);
+			this.LoggingOverwriteCheckBox.Name = "LoggingOverwriteCheckBox";
+			this.LoggingOverwriteCheckBox.Size = new System.Drawing.Size(120, 24);
+			this.LoggingOverwriteCheckBox.TabIndex = 9;
+			this.LoggingOverwriteCheckBox.Text = "Overwrite";
+			this.LoggingOverwriteCheckBox.CheckedChanged += new System.EventHandler(this.LoggingOverwriteCheckBox_CheckedChanged);
 			// 
 			// LoggerThresholdGroupBox
 			// 
@@ -1207,14 +1206,14 @@ namespace DiskDemonNET
 				m_ulLogFlag   |= (Convert.ToUInt32( Math.Pow(2,Convert.ToDouble(this.LoggingLevelTrackBar.Value))) << 8);
 
 				// Set the log level on all running jobs.
-				for(int i =0 ; m_pThis.m_aIDefragID[i] != IntPtr.Zero && i< 64 ; i++)
+				for(int i =0 ; m_pMain.m_aIDefragID[i] != IntPtr.Zero && i< 64 ; i++)
 				{
 					// Firstly clear previous values.
-					CDefrag.UnSetLogConfig(out m_pThis.m_aIDefragID[i], 
+					CDefrag.UnSetLogConfig(out m_pMain.m_aIDefragID[i], 
 						LOG_MSG_NOTE|LOG_MSG_WARNING|LOG_MSG_ERROR);
 
 					// Secondaly modify values.
-					CDefrag.SetLogConfig(out m_pThis.m_aIDefragID[i], m_ulLogFlag);
+					CDefrag.SetLogConfig(out m_pMain.m_aIDefragID[i], m_ulLogFlag);
 				}
 			}
 
@@ -1250,9 +1249,9 @@ namespace DiskDemonNET
 			m_cfgLogging.Set("LOG_LEVEL",this.LoggingLevelTrackBar.Value.ToString());
 		}
 
-		private void LoggigOverwriteCheckBox_CheckedChanged(object sender, System.EventArgs e)
+		private void LoggingOverwriteCheckBox_CheckedChanged(object sender, System.EventArgs e)
 		{
-			if(this.LoggigOverwriteCheckBox.Checked)
+			if(this.LoggingOverwriteCheckBox.Checked)
 				m_cfgLogging.Set("LOG_OVERWRITE","1");
 			else
 				m_cfgLogging.Set("LOG_OVERWRITE","0");

@@ -271,7 +271,7 @@ namespace DiskDemon.Tests
 				Menu(mainForm, "Logging", dialog =>
 				{
 					Find<CheckBox>(dialog, "LoggingInfoCheckBox").Checked = false;
-					Find<CheckBox>(dialog, "LoggigOverwriteCheckBox").Checked = true;
+					Find<CheckBox>(dialog, "LoggingOverwriteCheckBox").Checked = true;
 					Find<TextBox>(dialog, "LoggingMaxMBTextBox").Text = "50";
 					Press(dialog, "OptionsOkButton");
 					// Warnings, errors and the debug bit of the ini's LOG_LEVEL 1.
