@@ -28,10 +28,10 @@ namespace DiskDemonNET
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-			InitializeListBox();
+			InitializeListView();
 		}
 
-		private void InitializeListBox()
+		private void InitializeListView()
 		{
 			//init report path
 			string program_path = ".\\Reports";
@@ -190,10 +190,10 @@ namespace DiskDemonNET
 		private void m_btnViewReport_Click(object sender, System.EventArgs e)
 		{
 
-			System.Windows.Forms.ListView.CheckedListViewItemCollection closeditems = m_lvReports.CheckedItems;
-			foreach (System.Windows.Forms.ListViewItem closedwnd in closeditems)
+			System.Windows.Forms.ListView.CheckedListViewItemCollection checkeditems = m_lvReports.CheckedItems;
+			foreach (System.Windows.Forms.ListViewItem checkeditem in checkeditems)
 			{
-				string sFilePath =".\\Reports\\" + closedwnd.Text + ".xml";
+				string sFilePath =".\\Reports\\" + checkeditem.Text + ".xml";
 				System.Diagnostics.Process.Start(sFilePath);
 			}
 		}
@@ -205,13 +205,13 @@ namespace DiskDemonNET
 
 		private void m_btnDeleteReport_Click(object sender, System.EventArgs e)
 		{
-			System.Windows.Forms.ListView.CheckedListViewItemCollection closeditems = m_lvReports.CheckedItems;
+			System.Windows.Forms.ListView.CheckedListViewItemCollection checkeditems = m_lvReports.CheckedItems;
 
-			foreach (System.Windows.Forms.ListViewItem closedwnd in closeditems)
+			foreach (System.Windows.Forms.ListViewItem checkeditem in checkeditems)
 			{
-				string sFile =".\\Reports\\" + closedwnd.Text + ".xml";
+				string sFile =".\\Reports\\" + checkeditem.Text + ".xml";
 				File.Delete (sFile);
-				m_lvReports.Items.Remove(closedwnd);
+				m_lvReports.Items.Remove(checkeditem);
 			}
 			m_lvReports.Invalidate ();
 		}
