@@ -199,7 +199,7 @@ namespace WizardForm
 			this.Controls.Add(this.m_tbTimeOfDayTitle);
 			this.Name = "WizardPageDaily";
 			this.Size = new System.Drawing.Size(325, 200);
-			this.SetActive += new CancelEventHandler(this.WizardPageTwo_SetActive);
+			this.SetActive += new CancelEventHandler(this.WizardPageDaily_SetActive);
 			this.Controls.SetChildIndex(this.m_tbTimeOfDayTitle, 0);
 			this.Controls.SetChildIndex(this.m_tbStartTimeTitle, 0);
 			this.Controls.SetChildIndex(this.m_ctlStartTime, 0);
@@ -214,7 +214,7 @@ namespace WizardForm
 		#endregion
 		
 
-		private void WizardPageTwo_SetActive(object sender, CancelEventArgs e)
+		private void WizardPageDaily_SetActive(object sender, CancelEventArgs e)
 		{
 			SetWizardButtons(WizardButtons.BackNext);
 		}

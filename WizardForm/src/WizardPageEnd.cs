@@ -9,12 +9,12 @@ namespace WizardForm
 
   public class WizardPageEnd : ExternalSheet
 	{
-		private Label label1;
+		private Label m_labPageComplete;
 		private Label m_tbSuccessfullLabel;
 		public TextBox m_tbConfiguredTaskName;
 		private Label m_tbListScheduleLabel;
 		public ListView m_lvTaskDetails;
-    private Label label2;
+    private Label m_labClickFinish;
 
 		/// <summary>
 		/// Required designer variable.
@@ -52,12 +52,12 @@ namespace WizardForm
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.label1 = new System.Windows.Forms.Label();
+			this.m_labPageComplete = new System.Windows.Forms.Label();
 			this.m_tbSuccessfullLabel = new System.Windows.Forms.Label();
 			this.m_tbConfiguredTaskName = new System.Windows.Forms.TextBox();
 			this.m_tbListScheduleLabel = new System.Windows.Forms.Label();
 			this.m_lvTaskDetails = new System.Windows.Forms.ListView();
-      this.label2 = new System.Windows.Forms.Label();
+      this.m_labClickFinish = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
 			// Sidebar
@@ -65,12 +65,12 @@ namespace WizardForm
 			this.Sidebar.Name = "Sidebar";
 			this.Sidebar.Size = new System.Drawing.Size(100, 200);
 			// 
-			// label1
+			// m_labPageComplete
 			// 
-			this.label1.Location = new System.Drawing.Point(116, 10);
-			this.label1.Name = "label1";
-			this.label1.TabIndex = 0;
-			this.label1.Text = "PageComplete";
+			this.m_labPageComplete.Location = new System.Drawing.Point(116, 10);
+			this.m_labPageComplete.Name = "m_labPageComplete";
+			this.m_labPageComplete.TabIndex = 0;
+			this.m_labPageComplete.Text = "PageComplete";
 			// 
 			// m_tbSuccessfullLabel
 			// 
@@ -108,32 +108,32 @@ namespace WizardForm
 			this.m_lvTaskDetails.MultiSelect = false;
 			this.m_lvTaskDetails.View =  System.Windows.Forms.View.Details;
 			// 
-			// label2
+			// m_labClickFinish
 			// 
-			this.label2.Location = new System.Drawing.Point(116, 177);
-			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(200, 24);
-			this.label2.TabIndex = 5;
-			this.label2.Text = "Click \'Finish\' to enable this schedule.";
+			this.m_labClickFinish.Location = new System.Drawing.Point(116, 177);
+			this.m_labClickFinish.Name = "m_labClickFinish";
+			this.m_labClickFinish.Size = new System.Drawing.Size(200, 24);
+			this.m_labClickFinish.TabIndex = 5;
+			this.m_labClickFinish.Text = "Click \'Finish\' to enable this schedule.";
 			// 
 			// WizardPageEnd
 			// 
-			this.Controls.Add(this.label2);
+			this.Controls.Add(this.m_labClickFinish);
 			this.Controls.Add(this.m_lvTaskDetails);
 			this.Controls.Add(this.m_tbListScheduleLabel);
 			this.Controls.Add(this.m_tbConfiguredTaskName);
 			this.Controls.Add(this.m_tbSuccessfullLabel);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.m_labPageComplete);
 			this.Name = "WizardPageEnd";
 			this.Size = new System.Drawing.Size(325, 200);
 			this.Load += new EventHandler(this.WizardPageEnd_Load);
 			this.SetActive += new System.ComponentModel.CancelEventHandler(this.WizardPageEnd_SetActive);
-			this.Controls.SetChildIndex(this.label1, 0);
+			this.Controls.SetChildIndex(this.m_labPageComplete, 0);
 			this.Controls.SetChildIndex(this.m_tbSuccessfullLabel, 0);
 			this.Controls.SetChildIndex(this.m_tbConfiguredTaskName, 0);
 			this.Controls.SetChildIndex(this.m_tbListScheduleLabel, 0);
 			this.Controls.SetChildIndex(this.m_lvTaskDetails, 0);
-			this.Controls.SetChildIndex(this.label2, 0);
+			this.Controls.SetChildIndex(this.m_labClickFinish, 0);
 			this.Controls.SetChildIndex(this.Sidebar, 0);
 			this.ResumeLayout(false);
 

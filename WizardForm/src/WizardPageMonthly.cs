@@ -149,7 +149,7 @@ namespace WizardForm
 			this.m_chkDec.Size = new System.Drawing.Size(80, 16);
 			this.m_chkDec.TabIndex = 16;
 			this.m_chkDec.Text = "December";
-			this.m_chkDec.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkDec.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkNov
 			// 
@@ -158,7 +158,7 @@ namespace WizardForm
 			this.m_chkNov.Size = new System.Drawing.Size(80, 16);
 			this.m_chkNov.TabIndex = 11;
 			this.m_chkNov.Text = "November";
-			this.m_chkNov.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkNov.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkOct
 			// 
@@ -167,7 +167,7 @@ namespace WizardForm
 			this.m_chkOct.Size = new System.Drawing.Size(104, 16);
 			this.m_chkOct.TabIndex = 10;
 			this.m_chkOct.Text = "October";
-			this.m_chkOct.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkOct.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkSep
 			// 
@@ -176,7 +176,7 @@ namespace WizardForm
 			this.m_chkSep.Size = new System.Drawing.Size(104, 16);
 			this.m_chkSep.TabIndex = 9;
 			this.m_chkSep.Text = "September";
-			this.m_chkSep.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkSep.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkJul
 			// 
@@ -185,7 +185,7 @@ namespace WizardForm
 			this.m_chkJul.Size = new System.Drawing.Size(104, 16);
 			this.m_chkJul.TabIndex = 14;
 			this.m_chkJul.Text = "July";
-			this.m_chkJul.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkJul.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkJun
 			// 
@@ -194,7 +194,7 @@ namespace WizardForm
 			this.m_chkJun.Size = new System.Drawing.Size(104, 16);
 			this.m_chkJun.TabIndex = 13;
 			this.m_chkJun.Text = "June";
-			this.m_chkJun.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkJun.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkMay
 			// 
@@ -203,7 +203,7 @@ namespace WizardForm
 			this.m_chkMay.Size = new System.Drawing.Size(104, 16);
 			this.m_chkMay.TabIndex = 12;
 			this.m_chkMay.Text = "May";
-			this.m_chkMay.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkMay.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkAug
 			// 
@@ -212,7 +212,7 @@ namespace WizardForm
 			this.m_chkAug.Size = new System.Drawing.Size(104, 16);
 			this.m_chkAug.TabIndex = 15;
 			this.m_chkAug.Text = "August";
-			this.m_chkAug.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkAug.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkJan
 			// 
@@ -221,7 +221,7 @@ namespace WizardForm
 			this.m_chkJan.Size = new System.Drawing.Size(104, 16);
 			this.m_chkJan.TabIndex = 5;
 			this.m_chkJan.Text = "January";
-			this.m_chkJan.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkJan.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkFeb
 			// 
@@ -230,7 +230,7 @@ namespace WizardForm
 			this.m_chkFeb.Size = new System.Drawing.Size(104, 16);
 			this.m_chkFeb.TabIndex = 6;
 			this.m_chkFeb.Text = "February";
-			this.m_chkFeb.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkFeb.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkApr
 			// 
@@ -239,7 +239,7 @@ namespace WizardForm
 			this.m_chkApr.Size = new System.Drawing.Size(104, 16);
 			this.m_chkApr.TabIndex = 8;
 			this.m_chkApr.Text = "April";
-			this.m_chkApr.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkApr.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_chkMar
 			// 
@@ -248,7 +248,7 @@ namespace WizardForm
 			this.m_chkMar.Size = new System.Drawing.Size(104, 16);
 			this.m_chkMar.TabIndex = 7;
 			this.m_chkMar.Text = "March";
-			this.m_chkMar.CheckedChanged += new System.EventHandler(this.CheckedChanged);
+			this.m_chkMar.CheckedChanged += new System.EventHandler(this.m_chkMonth_CheckedChanged);
 			// 
 			// m_rbStartDayNumber
 			// 
@@ -290,7 +290,7 @@ namespace WizardForm
 			this.Controls.Add(this.m_labTimeOfDay);
 			this.Name = "WizardPageMonthly";
 			this.Size = new System.Drawing.Size(325, 200);
-			this.SetActive += new System.ComponentModel.CancelEventHandler(this.WizardPageTwo_SetActive);
+			this.SetActive += new System.ComponentModel.CancelEventHandler(this.WizardPageMonthly_SetActive);
 			this.Controls.SetChildIndex(this.m_labTimeOfDay, 0);
 			this.Controls.SetChildIndex(this.m_labStartTime, 0);
 			this.Controls.SetChildIndex(this.m_dtStartTime, 0);
@@ -308,12 +308,12 @@ namespace WizardForm
 		/// Each time the page becomes active it enables Back and Next, so the user can always move
 		/// on, even with no month ticked.
 		/// </summary>
-		private void WizardPageTwo_SetActive(object sender, System.ComponentModel.CancelEventArgs e)
+		private void WizardPageMonthly_SetActive(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			SetWizardButtons(WizardButtons.Back | WizardButtons.Next);
 		}
 
-		private void CheckedChanged(object sender, System.EventArgs e)
+		private void m_chkMonth_CheckedChanged(object sender, System.EventArgs e)
 		{
 			// Every month box shares this handler, so any tick resets the background colour of all
 			// twelve boxes, not just the sender. This clears any highlight set elsewhere once the

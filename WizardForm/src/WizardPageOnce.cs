@@ -111,7 +111,7 @@ namespace WizardForm
 			this.Controls.Add(this.m_tbTimeOfDayTitle);
 			this.Name = "WizardPageOnce";
 			this.Size = new System.Drawing.Size(325, 200);
-			this.SetActive += new System.ComponentModel.CancelEventHandler(this.WizardPageTwo_SetActive);
+			this.SetActive += new System.ComponentModel.CancelEventHandler(this.WizardPageOnce_SetActive);
 			this.Controls.SetChildIndex(this.m_tbTimeOfDayTitle, 0);
 			this.Controls.SetChildIndex(this.m_labStartDate, 0);
 			this.Controls.SetChildIndex(this.m_dtStartTime, 0);
@@ -125,7 +125,7 @@ namespace WizardForm
 		/// <summary>
 		/// Enables Back and Next whenever the page is activated.
 		/// </summary>
-		private void WizardPageTwo_SetActive(object sender, System.ComponentModel.CancelEventArgs e)
+		private void WizardPageOnce_SetActive(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			SetWizardButtons(WizardButtons.Back | WizardButtons.Next);
 		}

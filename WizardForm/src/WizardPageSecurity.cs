@@ -161,7 +161,7 @@ namespace WizardForm
 			this.Controls.Add(this.m_grpSecurityInfo);
 			this.Name = "WizardPageSecurity";
 			this.Size = new System.Drawing.Size(325, 200);
-			this.SetActive += new CancelEventHandler(this.WizardPageThree_SetActive);
+			this.SetActive += new CancelEventHandler(this.WizardPageSecurity_SetActive);
 			this.Controls.SetChildIndex(this.m_grpSecurityInfo, 0);
 			this.Controls.SetChildIndex(this.m_tbPasswordConfirmLabel, 0);
 			this.Controls.SetChildIndex(this.m_tbUserName, 0);
@@ -177,7 +177,7 @@ namespace WizardForm
 		#endregion
 		#region Event Handlers
 
-		private void WizardPageThree_SetActive(object sender, CancelEventArgs e) 
+		private void WizardPageSecurity_SetActive(object sender, CancelEventArgs e) 
 		{
 			SetWizardButtons(WizardButtons.Back | WizardButtons.Next);
 		}

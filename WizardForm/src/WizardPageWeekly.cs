@@ -237,7 +237,7 @@ namespace WizardForm
 			this.Controls.Add(this.m_labWeeklyInterval);
 			this.Name = "WizardPageWeekly";
 			this.Size = new System.Drawing.Size(325, 200);
-			this.SetActive += new System.ComponentModel.CancelEventHandler(this.WizardPageTwo_SetActive);
+			this.SetActive += new System.ComponentModel.CancelEventHandler(this.WizardPageWeekly_SetActive);
 			this.Controls.SetChildIndex(this.m_labWeeklyInterval, 0);
 			this.Controls.SetChildIndex(this.m_labEveryBlankWeeks, 0);
 			this.Controls.SetChildIndex(this.m_ctlEveryBlankWeeks, 0);
@@ -258,7 +258,7 @@ namespace WizardForm
 		/// Runs each time the page is shown, so Next and Back are enabled again even if another
 		/// page disabled them.
 		/// </summary>
-		private void WizardPageTwo_SetActive(object sender, System.ComponentModel.CancelEventArgs e)
+		private void WizardPageWeekly_SetActive(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			SetWizardButtons(WizardLibrary.WizardButtons.Next | WizardLibrary.WizardButtons.Back);
 
