@@ -531,18 +531,18 @@ namespace WizardForm
                 // installed.
                 lvTaskItem.Font = new Font("Ariel", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
 
-                foreach(object m_DiskItem in m_arDiskItems)
+                foreach(object oDiskItem in m_arDiskItems)
                 {
                     // The disk items are either CDefragRecord or ListViewItem. Anything else would
                     // make lvItem null and throw.
-                    if(m_DiskItem.GetType() == typeof(CDefragRecord))
+                    if(oDiskItem.GetType() == typeof(CDefragRecord))
                     {
-                        CDefragRecord cdrItem = m_DiskItem as CDefragRecord;
+                        CDefragRecord cdrItem = oDiskItem as CDefragRecord;
 						m_wpEnd.m_lvTaskDetails.Items.Add(cdrItem.RecordName);
                     }
                     else
                     {
-                        ListViewItem lvItem = m_DiskItem as ListViewItem;
+                        ListViewItem lvItem = oDiskItem as ListViewItem;
                         m_wpEnd.m_lvTaskDetails.Items.Add(lvItem.Text);                
                     }
                 }
@@ -848,12 +848,12 @@ namespace WizardForm
 					// are left out of the combined list below.
 					foreach(ListViewItem lvPriorityItem in m_lvPriorityList.Items)
 					{
-						foreach(object m_DiskItem in m_arDiskItems)
+						foreach(object oDiskItem in m_arDiskItems)
 						{
 							// Every item is assumed to be a ListViewItem on this path. Only the
 							// first item's type was checked above, so a mixed array would make
 							// lvAddItem null here.
-							ListViewItem lvAddItem = m_DiskItem as ListViewItem;
+							ListViewItem lvAddItem = oDiskItem as ListViewItem;
 							if(lvPriorityItem.SubItems[1].Text.ToLower() == lvAddItem.Text.ToLower())
 							{
 								bool bExecute = true;
@@ -862,7 +862,6 @@ namespace WizardForm
 						}
 					}
 
-					m_arDiskItems = null;
 					m_arDiskItems = new object[1];
 
 					ListViewItem lvItemNew = new ListViewItem(new string[] { "" }, 0);
@@ -873,7 +872,7 @@ namespace WizardForm
 						{
 							// Only the first character of each disk name goes into the list, so
 							// the priority names are assumed to start with a drive letter.
-							lvItemNew.Text = lvItemNew.Text + lvPriorityItem.SubItems[1].Text.Substring(0,1).ToString() + ",";
+							lvItemNew.Text = lvItemNew.Text + lvPriorityItem.SubItems[1].Text.Substring(0,1) + ",";
 						}
 					}
 
@@ -887,15 +886,15 @@ namespace WizardForm
 				uint taskCount = 0;
 				// One scheduled task per entry. taskCount gives each task the suffix " 0", " 1",
 				// ... and also numbers the "Disk Item N" keys in the XML.
-				foreach(object m_DiskItem in m_arDiskItems)
+				foreach(object oDiskItem in m_arDiskItems)
 				{	// Iterate through all volumes to defrag configuring/creating new schtasks
 
 					Task newTask = null;
 					string strDiskItem = "";
 
-					if(m_DiskItem.GetType() == typeof(CDefragRecord))
+					if(oDiskItem.GetType() == typeof(CDefragRecord))
 					{
-						CDefragRecord cdrDiskItem = m_DiskItem as CDefragRecord;
+						CDefragRecord cdrDiskItem = oDiskItem as CDefragRecord;
                         m_cfgSchedule.Set("Disk Item " + taskCount.ToString(), cdrDiskItem.VolumeName);
 						strDiskItem = cdrDiskItem.VolumeName;
 
@@ -917,14 +916,14 @@ namespace WizardForm
                         }
 
                         // Configure the task
-						char[] cMenuSym = new char[] { ':', '\\' };
+						char[] cTrimChars = new char[] { ':', '\\' };
 						// TrimEnd removes every trailing ':' and '\' from the volume name. For
 						// example, "C:\" becomes "C", giving "-v C -dr "<record path>"".
-						newTask.Parameters = "-v " + strDiskItem.ToString().TrimEnd(cMenuSym).ToString() + " -dr \"" + cdrDiskItem.RecordPath + "\"";
+						newTask.Parameters = "-v " + strDiskItem.TrimEnd(cTrimChars) + " -dr \"" + cdrDiskItem.RecordPath + "\"";
 					}
 					else
 					{
-						ListViewItem lvDiskItem = m_DiskItem as ListViewItem;
+						ListViewItem lvDiskItem = oDiskItem as ListViewItem;
                         m_cfgSchedule.Set("Disk Item " + taskCount.ToString(), lvDiskItem.Text);
 						strDiskItem = lvDiskItem.Text;
 
@@ -942,10 +941,10 @@ namespace WizardForm
                         }
 
                         // Configure the task
-						char[] cMenuSym = new char[] { ':', '\\' };
+						char[] cTrimChars = new char[] { ':', '\\' };
 						// Same trimming as the record path. Here the text may already be a
 						// combined list such as "D,C" from the priority step.
-						newTask.Parameters = "-v " + strDiskItem.ToString().TrimEnd(cMenuSym).ToString() + " -dv";
+						newTask.Parameters = "-v " + strDiskItem.TrimEnd(cTrimChars) + " -dv";
 					}
 
                     // Configure the task
@@ -1225,35 +1224,27 @@ namespace WizardForm
                     if (m_wpOne.m_rbFrequencyDaily.Checked == true)
                     {
                         m_cfgSchedule.Set("Frequency Daily", m_wpOne.m_rbFrequencyDaily.Checked);
-                        string strTaskParameters = newTask.Parameters;
                         // "-j" is appended only for the clock-driven frequencies. Boot and logon
                         // tasks run with only the volume arguments.
-                        strTaskParameters = strTaskParameters + " -j";
-                        newTask.Parameters = strTaskParameters;
+                        newTask.Parameters += " -j";
                     }
 
                     if (m_wpOne.m_rbFrequencyWeekly.Checked == true)
                     {
                         m_cfgSchedule.Set("Frequency Weekly", m_wpOne.m_rbFrequencyWeekly.Checked);
-                        string strTaskParameters = newTask.Parameters;
-                        strTaskParameters = strTaskParameters + " -j";
-                        newTask.Parameters = strTaskParameters;
+                        newTask.Parameters += " -j";
                     }
 
                     if (m_wpOne.m_rbFrequencyMonthly.Checked == true)
                     {
                         m_cfgSchedule.Set("Frequency Monthly", m_wpOne.m_rbFrequencyMonthly.Checked);
-                        string strTaskParameters = newTask.Parameters;
-                        strTaskParameters = strTaskParameters + " -j";
-                        newTask.Parameters = strTaskParameters;
+                        newTask.Parameters += " -j";
                     }
 
                     if (m_wpOne.m_rbFrequencyOnce.Checked == true)
                     {
                         m_cfgSchedule.Set("Frequency Once", m_wpOne.m_rbFrequencyOnce.Checked);
-                        string strTaskParameters = newTask.Parameters;
-                        strTaskParameters = strTaskParameters + " -j";
-                        newTask.Parameters = strTaskParameters;
+                        newTask.Parameters += " -j";
                     }
 
                     if (m_wpOne.m_rbFrequencyBoot.Checked == true)
@@ -1268,23 +1259,19 @@ namespace WizardForm
                     if (m_wpOne.m_rbScreenSaverMode.Checked == true)
                     {
                         m_cfgSchedule.Set("Frequency ScreenSaver Mode", m_wpOne.m_rbScreenSaverMode.Checked);
-                        string strTaskParameters = newTask.Parameters;
-                        strTaskParameters = strTaskParameters + " -a -j";
-                        newTask.Parameters = strTaskParameters;
+                        newTask.Parameters += " -a -j";
                     }
                     if (m_wpOne.m_rbContinuousMode.Checked == true)
                     {
                         m_cfgSchedule.Set("Frequency Continuous Mode", m_wpOne.m_rbContinuousMode.Checked);
-                        string strTaskParameters = newTask.Parameters;
-                        strTaskParameters = strTaskParameters + " -a -j";
-                        newTask.Parameters = strTaskParameters;
+                        newTask.Parameters += " -a -j";
                     }
 
                     // Store hashed credentials
                     string strCredHash = SimpleHash.ComputeHash(m_wpSecurity.m_tbUserName.Text, @"SHA512", null);
                     string strPwdHash = SimpleHash.ComputeHash(m_wpSecurity.m_tbPassword.Text, @"SHA512", null);
-                    m_cfgSchedule.Set("Security Username", strCredHash.ToString());
-                    m_cfgSchedule.Set("Security Password", strPwdHash.ToString());
+                    m_cfgSchedule.Set("Security Username", strCredHash);
+                    m_cfgSchedule.Set("Security Password", strPwdHash);
 
                     // Save the task including the execution account
                     try
