@@ -28,7 +28,7 @@ namespace DiskDemonNET
 
 		// The console strip is drawn by CConsole at form coordinates from this row down.
 		private const int CONSOLE_TOP = 176;
-		private const int MAX_VOLUMES = 64;
+		public const int MAX_VOLUMES = 64;
 
 		public ListViewEx m_lvDiskItems;
 		public IntPtr[] m_aIDefragID = new IntPtr[MAX_VOLUMES];

@@ -1206,7 +1206,7 @@ namespace DiskDemonNET
 				m_ulLogFlag   |= (Convert.ToUInt32( Math.Pow(2,Convert.ToDouble(this.LoggingLevelTrackBar.Value))) << 8);
 
 				// Set the log level on all running jobs.
-				for(int i =0 ; m_pMain.m_aIDefragID[i] != IntPtr.Zero && i< 64 ; i++)
+				for(int i =0 ; m_pMain.m_aIDefragID[i] != IntPtr.Zero && i< CMainForm.MAX_VOLUMES ; i++)
 				{
 					// Firstly clear previous values.
 					CDefrag.UnSetLogConfig(out m_pMain.m_aIDefragID[i], 
