@@ -1159,7 +1159,7 @@ namespace DiskDemonNET
 			SaveFilterOptions();
 			SaveDiskPrioritySettings();
 			
-			// The growth thresholds are copied from their text boxes here and by Ok.
+			// The growth thresholds are copied from their text boxes.
 			if(this.LoggingMaxMBTextBox.Text != null)
 				m_cfgLogging.Set("MAX_SIZE_MB", this.LoggingMaxMBTextBox.Text );
 				
@@ -1171,19 +1171,9 @@ namespace DiskDemonNET
 
 		private void OptionsOkButton_Click(object sender, System.EventArgs e)
 		{
-			SaveDefragOptions();
-			SaveFilterOptions();
-			SaveDiskPrioritySettings();
-
-			if(this.LoggingMaxMBTextBox.Text != null)
-				m_cfgLogging.Set("MAX_SIZE_MB", this.LoggingMaxMBTextBox.Text );
-
-			if(this.LoggingMaxHoursTextBox.Text != null)
-				m_cfgLogging.Set("MAX_TIME_PERIOD_HOURS", this.LoggingMaxHoursTextBox.Text );
-
-			// The checkbox and track bar handlers write into m_cfgLogging as soon as they change.
-			// This Save is what puts those changes on disk.
-			m_cfgSrcLogging.Save();		
+			// Ok saves all that Apply saves. The checkbox and track bar handlers write into
+			// m_cfgLogging as soon as they change; Apply's Save is what puts them on disk.
+			OptionsApplyButton_Click(sender, e);
 
 			// Note, turn on strings.
 			if (this.LoggingInfoCheckBox.Checked)
