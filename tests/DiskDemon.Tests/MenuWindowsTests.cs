@@ -1,10 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows.Forms;
 using DiskDemonNET;
 using Microsoft.Win32;
@@ -76,17 +74,6 @@ namespace DiskDemon.Tests
 
 		private static XmlConfigSource JobFile() { return new XmlConfigSource(Path.Combine("Job", "Default.xml")); }
 
-		private static void WaitFor(Func<bool> fnDone)
-		{
-			Stopwatch swWait = Stopwatch.StartNew();
-			while (!fnDone() && swWait.ElapsedMilliseconds < 20000)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			Assert.True(fnDone());
-		}
-
 		[DllImport("libc")] private static extern int creat(string sPath, int nMode);
 		[DllImport("libc")] private static extern int dup(int nFd);
 		[DllImport("libc")] private static extern int dup2(int nFd, int nFd2);
@@ -105,7 +92,7 @@ namespace DiskDemon.Tests
 			try
 			{
 				fnRun();
-				WaitFor(() => fnDone(sText = File.ReadAllText("stdout.txt")));
+				Assert.True(MainFormTests.WaitFor(() => fnDone(sText = File.ReadAllText("stdout.txt"))));
 			}
 			finally
 			{
